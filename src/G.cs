@@ -375,7 +375,7 @@ public class G : MonoBehaviour
 		NUI.previous_group();
 	}
 	//---------------------------------------------------------------
-	public void add_effect(string name, Vector3 pos, int count, float zdepth)
+	public void add_effect(string name, Vector3 pos, int count, float zdepth = 0f)
 	{
 		foreach(ParticleSystem p in effects.PS)
 		{

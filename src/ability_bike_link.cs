@@ -17,7 +17,7 @@ public class ability_bike_link : MonoBehaviour
 
 	public void show()
 	{
-		G.GAME.play_sound("take_box", repa: true, loop: true);
+		G.GAME.play_sound("take_box", multiplay: true, randomize_speed: true);
 		BIKE.set_culldown(1f);
 		// The duration comes from the level table, so the level must be set before show() is
 		// called.

@@ -99,7 +99,7 @@ public class ablt_cannon : MonoBehaviour
 				// Shots always travel 10 units along x, opposite to the side offset.
 				b_to = b_from - new Vector3(10f, 0f, 0f) * Mathf.Sign(sideOffset);
 				G.GAME.add_effect("bullet_glow", b_pos, 2, 2f);
-				G.GAME.play_sound("energy_gun", repa: true, loop: true);
+				G.GAME.play_sound("energy_gun", multiplay: true, randomize_speed: true);
 				bullet.position = b_from;
 				b_life = 1f;
 				b_dist = 0f;

@@ -131,7 +131,7 @@ public class ablt_copter : MonoBehaviour
 				b_dist = 0f;
 				bullet.gameObject.active = true;
 				G.GAME.add_effect("bullet_glow", b_pos, 2, 2f);
-				G.GAME.play_sound("energy_gun", repa: true, loop: true);
+				G.GAME.play_sound("energy_gun", multiplay: true, randomize_speed: true);
 			}
 			return;
 		}
