@@ -154,7 +154,7 @@ namespace UnityEngine
 
             var all = Colliders();
             var boxes = new Dictionary<Collider, (Vector3 min, Vector3 max)>();
-            foreach (var c in all) if (c.WorldBox(out var mn, out var mx)) boxes[c] = (mn, mx);
+            foreach (var c in all) if (!Leaving(c) && c.WorldBox(out var mn, out var mx)) boxes[c] = (mn, mx);
             var now = new HashSet<(Collider, Collider)>();
             var enter = new List<(Collider, Collider)>();
             foreach (var a in boxes.Keys)
@@ -179,6 +179,14 @@ namespace UnityEngine
                 Tell(a, b);
                 Tell(b, a);
             }
+        }
+
+        // Unity steps physics before Update, so what a script destroyed this frame is gone by then.
+        static bool Leaving(Collider c)
+        {
+            if (c.destroyQueued) return true;
+            for (var t = c.transform; t != null; t = t.parentT) if (t.go.destroyQueued) return true;
+            return false;
         }
 
         // OnTriggerEnter(other) on the scripts of the collider's object and of its body's object

@@ -151,8 +151,11 @@ namespace UnityEngine
         public static void LogException(Exception e)
         {
             string s = e.GetType().Name + ": " + e.Message;
-            Engine.Out.WriteLine("log: " + s + "\n" + e.StackTrace);
-            Application.RaiseLog(s, e.StackTrace ?? "", LogType.Exception);
+            var trace = new StringBuilder(); // the script's frames, without the engine's reflection call
+            foreach (var line in (e.StackTrace ?? "").Split('\n'))
+                if (!line.Contains("System.Reflection.") && !line.Contains("InvokeStub_")) trace.Append(line.TrimEnd()).Append('\n');
+            Engine.Out.WriteLine("log: " + s + "\n" + trace.ToString().TrimEnd());
+            Application.RaiseLog(s, trace.ToString(), LogType.Exception);
         }
     }
 
