@@ -41,6 +41,8 @@ namespace UnityEngine
 
         public static void Reset(string dataPath, int? seed)
         {
+            // the old run ends as a quitting app does: OnDisable and OnDestroy, so no script stays subscribed to a static event
+            foreach (var go in objects.ToArray()) if (!go.destroyed && go.tr.parentT == null) DestroyNow(go);
             foreach (var go in objects) { go.destroyed = true; foreach (var c in go.comps) c.destroyed = true; }
             objects.Clear(); components.Clear(); routines.Clear(); destroyNow.Clear(); destroyLater.Clear();
             pendingLoad = null; CurrentScene = null; building = 0; QuitRequested = false;
