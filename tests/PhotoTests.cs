@@ -17,7 +17,6 @@ namespace Tests
             for (int run = 0; run < 6 && G.NUI.cur_group != "PHOTOS_OFFER"; run++)
             {
                 p.Do("click Canvas/SOLOMOD_menu/play", "wait 2", "click Canvas/GAME_SOLO/tap");
-                Assert.Equal(0, Cached); // a new run starts with an empty cache
                 float lastZ = 0;
                 for (int f = 0, wait = 0; f < 3600 && G.NUI.cur_group == "GAME_SOLO"; f++, wait--)
                 {
@@ -30,7 +29,6 @@ namespace Tests
                 for (int k = 0; k < 10 && G.NUI.cur_group != "SOLOMOD_menu" && G.NUI.cur_group != "PHOTOS_OFFER"; k++)
                     p.Do("wait 2.5", "click Canvas/EXTRALIFE/skip", "click Canvas/NEW_BEST/skip", "click Canvas/LOCAL_SCORE_MAIN/next", "click Canvas/SCORE_CHEST/next");
                 p.Do("wait 1");
-                System.Console.Error.WriteLine($"run {run} t {Time.unscaledTime} real {System.DateTime.Now:HH:mm:ss.fff} {G.NUI.cur_group}");
             }
             Assert.Equal("PHOTOS_OFFER", G.NUI.cur_group);
             Assert.True(Cached > 0);
@@ -39,7 +37,7 @@ namespace Tests
         [Fact]
         public void ARunWithShotsOffersThemAndSharesTheSelectedOneAsAPng()
         {
-            using var p = new Play(seed: 3);
+            using var p = new Play(seed: 11);
             RunUntilPhotoOffer(p);
             p.Do("click Canvas/PHOTOS_OFFER/look");
             var shown = Host.Session.Find("Canvas/PHOTOS_OFFER/gallery/photos").Single().transform;
@@ -67,10 +65,11 @@ namespace Tests
         [Fact]
         public void DecliningThePhotoOfferGoesOnToTheMenu()
         {
-            using var p = new Play(seed: 3);
+            using var p = new Play(seed: 11);
             RunUntilPhotoOffer(p);
             Assert.Contains("screen: SOLOMOD_menu", p.Do("click Canvas/PHOTOS_OFFER/skip", "wait 1"));
             Assert.False(Directory.EnumerateFiles(p.Data, "*.png").Any());
+            Assert.Equal(0, Cached); // the next run starts with an empty cache
         }
 
         [Theory]

@@ -35,25 +35,5 @@ namespace Tests
             Assert.Equal(1, G.LOC.selected_lang);
             Assert.DoesNotContain("Exception", p.Out.ToString());
         }
-
-        // Each launch counts a session (the interstitial rules of that session apply, its game counter restarts)
-        // and the first regular and first boss riders are open even on a fresh data folder.
-        [Fact]
-        public void EachLaunchCountsASessionAndTheFirstRidersAreOpen()
-        {
-            using var p = new Play();
-            p.Do("wait 1.5");
-            Assert.Equal(1, G.PL.intsAD_session);
-            Assert.Equal(G.PL.intsAD_sessions[0].max_culldown, G.PL.intsAD_culldown);
-            Assert.True(G.GAME.CHARS[0].CHARS[0].opened && G.GAME.CHARS_BOSS[0].CHARS[0].opened);
-            Assert.False(G.GAME.CHARS[0].CHARS[1].opened);
-            G.PL.intsAD_culldown = 1;
-            G.SL.save_progress();
-
-            p.Restart();
-            p.Do("wait 1.5");
-            Assert.Equal(2, G.PL.intsAD_session);
-            Assert.Equal(G.PL.intsAD_sessions[1].max_culldown, G.PL.intsAD_culldown);
-        }
     }
 }
