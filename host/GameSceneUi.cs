@@ -561,8 +561,8 @@ namespace Host
             m.FLIP.MASK = Img("mask", cardT, Color.white);
             m.FLIP.border = Img("border", cardT, Color.white);
             m.FLIP.button = m.ACCEPT.img;
-            m.FLIP.FMASK = BlankSprite("mask_flipped");
-            m.FLIP.Fborder = BlankSprite("border_flipped");
+            m.FLIP.FMASK = WorldSprite("mask_flipped");
+            m.FLIP.Fborder = WorldSprite("border_flipped");
             return card;
         }
 
@@ -584,8 +584,9 @@ namespace Host
             m.BTN_ads = ad.gameObject;
             m.BTN_blocker = ad.gameObject.AddComponent<nuiH_NOads_btn_blocker>();
             m.promo = Loc("no_ads", tileT, "no_ads").gameObject;
-            TileButtons wiring = tile.AddComponent<TileButtons>();
-            wiring.tile = m; wiring.buy = buy; wiring.ad = ad;
+            // both call press_purchase of the tile they sit on; a clone's listeners point at the clone's tile
+            buy.onClick.AddListener(m.press_purchase);
+            ad.onClick.AddListener(m.press_purchase);
             return tile;
         }
 
@@ -756,13 +757,6 @@ namespace Host
             ico.AddComponent<Image>().color = color;
             return new i2t_prefs._ico { prefab = ico, target_char = ch, hide_latter = true, font_size_depends = true, font_size_multiplay = 1.2f };
         }
-
-        static Sprite BlankSprite(string name)
-        {
-            Sprite s = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
-            s.name = name;
-            return s;
-        }
     }
 
     // ======================================================================== host parts playing the editor's part
@@ -787,20 +781,6 @@ namespace Host
                 int n = i;
                 suits[i].onClick.AddListener(() => card.select_suit(n));
             }
-        }
-    }
-
-    /// <summary>The coin-shop tile's inspector listeners (buy and ad both call press_purchase of the tile they sit on).</summary>
-    public class TileButtons : MonoBehaviour
-    {
-        public nuiH_coinshop_item_manager tile;
-        public Button buy;
-        public Button ad;
-
-        void Awake()
-        {
-            buy.onClick.AddListener(tile.press_purchase);
-            ad.onClick.AddListener(tile.press_purchase);
         }
     }
 
