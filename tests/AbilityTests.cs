@@ -180,12 +180,11 @@ namespace Tests
         {
             using var p = new Play();
             p.Do("wait 1.5", "click Canvas/main_menu/solo", "wait 1");
-            static string Text(string path) => Host.Session.Find(path)[0].GetComponent<UnityEngine.UI.Text>().text;
-            string card = Text("Canvas/SOLOMOD_menu/shop/root/card(Clone)/ability/text");
+            string card = Play.TextAt("Canvas/SOLOMOD_menu/shop/root/card(Clone)/ability/text");
             Assert.StartsWith("SHIELD lvl1\n", card);               // one suit open: level 1, 5 s
             Assert.EndsWith("(5 sec)", card);
             p.Do("click Canvas/SOLOMOD_menu/shop/root/card(Clone)/ability");
-            string info = Text("HUD/ability_info/text");
+            string info = Play.TextAt("HUD/ability_info/text");
             Assert.StartsWith("SHIELD\n", info);
             Assert.EndsWith("lvl1 - 5 sec\nlvl2 - 7 sec\nlvl3 - 9 sec", info);
             p.Do("click HUD/ability_info/close");

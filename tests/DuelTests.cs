@@ -10,8 +10,6 @@ namespace Tests
         const string Pvp = "Canvas/GAME_PVP/";
         const string Win = "Canvas/PVP_WINNER/winner/";
 
-        static GameObject At(string path) => Host.Session.Find(path)[0];
-
         /// <summary>Opens the duel screen; player 1 takes skull_1, player 2 the boss reaper_1 or (human) pumpkin_1.</summary>
         static string StartDuel(Play p, bool bot)
         {
@@ -54,9 +52,9 @@ namespace Tests
             // Time slows to a stop, then PVP_WINNER counts the scores up and crowns rider 1.
             o = p.Do("wait 1.3", "wait 3");
             Assert.Contains("screen: PVP_WINNER", o);
-            Assert.Equal("310", At(Win + "p1/score/text").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.True(At(Win + "p1/crown").activeSelf);
-            Assert.False(At(Win + "p2/crown").activeSelf);
+            Assert.Equal("310", Play.TextAt(Win + "p1/score/text"));
+            Assert.True(Play.At(Win + "p1/crown").activeSelf);
+            Assert.False(Play.At(Win + "p2/crown").activeSelf);
             p.Do("click Canvas/PVP_WINNER/next", "wait 1.5");
             if (G.NUI.cur_group == "PHOTOS_OFFER") p.Do("click Canvas/PHOTOS_OFFER/skip", "wait 1.5");
             Assert.Equal("PVP_select_player", G.NUI.cur_group);
@@ -109,8 +107,8 @@ namespace Tests
             Assert.Equal(320, G.decod(a.score)); // frozen once the winner is known
             o = p.Do("wait 1.3", "wait 3");
             Assert.Contains("screen: PVP_WINNER", o);
-            Assert.True(At(Win + "p2/crown").activeSelf);
-            Assert.False(At(Win + "p1/crown").activeSelf);
+            Assert.True(Play.At(Win + "p2/crown").activeSelf);
+            Assert.False(Play.At(Win + "p1/crown").activeSelf);
         }
 
         [Fact]

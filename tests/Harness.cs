@@ -34,6 +34,12 @@ namespace Tests
             Session = new Host.Session(Data, seed, Out);
         }
 
+        /// <summary>The first object at a click path of the scene.</summary>
+        public static UnityEngine.GameObject At(string path) => Host.Session.Find(path)[0];
+
+        /// <summary>What the UI text at a click path reads.</summary>
+        public static string TextAt(string path) => At(path).GetComponent<UnityEngine.UI.Text>().text;
+
         public void Dispose()
         {
             try { Directory.Delete(Data, true); } catch (IOException) { }

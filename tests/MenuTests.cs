@@ -7,7 +7,6 @@ namespace Tests
 {
     public class MenuTests
     {
-        static string Text(string path) => Host.Session.Find(path)[0].GetComponent<Text>().text;
 
         [Fact]
         public void PauseStopsTheRunResumeGoesOnAndMenuEndsIt()
@@ -100,14 +99,14 @@ namespace Tests
         {
             using var p = new Play();
             p.Do("wait 1.5");
-            Assert.Equal("SOLO", Text("Canvas/main_menu/solo/label"));
+            Assert.Equal("SOLO", Play.TextAt("Canvas/main_menu/solo/label"));
             p.Do("click Canvas/main_menu/language");
-            Assert.Equal("СОЛО", Text("Canvas/main_menu/solo/label"));
+            Assert.Equal("СОЛО", Play.TextAt("Canvas/main_menu/solo/label"));
             Assert.Equal("Выйти из игры?", G.LOC.find_string("exit_question"));
 
             // the report comes 3 s after the last switch, once, with the language chosen last
             p.Do("wait 2", "click Canvas/main_menu/language", "wait 2.9");
-            Assert.Equal("SOLO", Text("Canvas/main_menu/solo/label"));
+            Assert.Equal("SOLO", Play.TextAt("Canvas/main_menu/solo/label"));
             Assert.DoesNotContain(DevToDev.Analytics.Events, e => e.Contains("Language switch"));
             Assert.Contains("devtodev: event Language switch: selected language=English", p.Do("wait 0.2"));
             Assert.Single(DevToDev.Analytics.Events, e => e.Contains("Language switch"));
@@ -115,7 +114,7 @@ namespace Tests
             p.Do("click Canvas/main_menu/language");
             p.Restart();
             p.Do("wait 1.5");
-            Assert.Equal("СОЛО", Text("Canvas/main_menu/solo/label"));
+            Assert.Equal("СОЛО", Play.TextAt("Canvas/main_menu/solo/label"));
         }
 
         [Fact]
@@ -125,11 +124,11 @@ namespace Tests
             Application.SetSystemLanguage(SystemLanguage.Russian);
             p.Do("wait 1.5");
             Assert.Equal(1, G.LOC.selected_lang);
-            Assert.Equal("СОЛО", Text("Canvas/main_menu/solo/label"));
+            Assert.Equal("СОЛО", Play.TextAt("Canvas/main_menu/solo/label"));
             // the restart's system language is English again, the choice made on the first start stays
             p.Restart();
             p.Do("wait 1.5");
-            Assert.Equal("СОЛО", Text("Canvas/main_menu/solo/label"));
+            Assert.Equal("СОЛО", Play.TextAt("Canvas/main_menu/solo/label"));
         }
     }
 }

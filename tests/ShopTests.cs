@@ -10,9 +10,6 @@ namespace Tests
         const string Solo = "Canvas/SOLOMOD_menu/shop/root/";
         const string Sel = "Canvas/PVP_select_player/";
 
-        static GameObject At(string path) => Host.Session.Find(path)[0];
-        static string TextAt(string path) => At(path).GetComponent<Text>().text;
-
         /// <summary>The solo menu with the given coins and keys, its line dragged to card N (1 = skull, 2 = pumpkin, 3 = ghost, 4 = witch).</summary>
         static Play SoloShop(int coins, int keys, int card)
         {
@@ -34,23 +31,23 @@ namespace Tests
             var buttons = p.Session.Buttons();
             Assert.Contains(Card(2) + "accept", buttons);
             Assert.DoesNotContain(Card(1) + "ability", buttons); // only the centred card takes taps
-            Assert.Contains("150", TextAt(Card(2) + "accept/price"));
+            Assert.Contains("150", Play.TextAt(Card(2) + "accept/price"));
 
             p.Do("click " + Card(2) + "accept", "wait 0.3");
             Assert.Equal(350, G.decod(G.PL.coins));
             Assert.True(G.GAME.get_CHAR("pumpkin_1").opened);
-            Assert.True(At("HUD/unlock").activeSelf);
+            Assert.True(Play.At("HUD/unlock").activeSelf);
             Assert.Contains("event Character purchase: character=PUMPKIN, sum=150 coins, source=arcade", DevToDev.Analytics.Events);
 
             p.Do("click HUD/unlock/close", "click " + Card(2) + "accept", "wait 0.2"); // the cloud copy is written a frame later
             Assert.Equal("pumpkin_1", G.PL.cur_player);
-            Assert.True(At(Card(2) + "accept/selected").activeSelf);
+            Assert.True(Play.At(Card(2) + "accept/selected").activeSelf);
 
             p.Restart();
             p.Do("wait 1.5", "click Canvas/main_menu/solo", "wait 1");
             Assert.Equal("pumpkin_1", G.PL.cur_player);
             Assert.Equal(350, G.decod(G.PL.coins));
-            Assert.Equal("2/14", TextAt("Canvas/SOLOMOD_menu/shop_count"));
+            Assert.Equal("2/14", Play.TextAt("Canvas/SOLOMOD_menu/shop_count"));
             Assert.Equal("pumpkin_1", G.PL.players[0].name);
             // The line opens on the chosen rider; back to the free skull_1.
             p.Do("drag Canvas/SOLOMOD_menu/shop 600 0", "wait 0.5", "click " + Card(1) + "accept", "wait 0.2");
@@ -74,13 +71,13 @@ namespace Tests
             Assert.Equal(opens, G.GAME.get_CHAR(name).opened);
             Assert.Equal(coinsLeft, G.decod(G.PL.coins));
             Assert.Equal(keysLeft, G.decod(G.PL.keys));
-            Assert.Equal(opens, At("HUD/unlock").activeSelf);
+            Assert.Equal(opens, Play.At("HUD/unlock").activeSelf);
             Assert.Equal(opens ? "SOLOMOD_menu" : "COIN_SHOP", G.NUI.cur_group);
             if (!opens)
             {
                 Assert.Contains("event Store open: source=arcade purchase", o);
                 // Short of keys the coin shop's line starts from the other side.
-                Assert.Equal(card == 4, At("Canvas/COIN_SHOP/shop/root").transform.localPosition.x < 0);
+                Assert.Equal(card == 4, Play.At("Canvas/COIN_SHOP/shop/root").transform.localPosition.x < 0);
             }
         }
 
@@ -89,9 +86,9 @@ namespace Tests
         {
             using var p = SoloShop(500, 5, 3);
             // ghost_1 is won by beating a boss: the button says so and opens the how-to-open panel.
-            Assert.True(At(Card(3) + "accept/win").activeSelf);
+            Assert.True(Play.At(Card(3) + "accept/win").activeSelf);
             p.Do("click " + Card(3) + "accept");
-            Assert.True(At("HUD/how_to_open").activeSelf);
+            Assert.True(Play.At("HUD/how_to_open").activeSelf);
             Assert.False(G.GAME.get_CHAR("ghost_1").opened);
             Assert.Equal("SOLOMOD_menu", G.NUI.cur_group);
             p.Do("click HUD/how_to_open/close");
@@ -99,7 +96,7 @@ namespace Tests
             // A suit beyond the base needs the base first: pumpkin_2 cannot be bought while pumpkin_1 is closed.
             p.Do("drag Canvas/SOLOMOD_menu/shop 600 0", "wait 0.5", "click " + Card(2) + "suit1");
             Assert.DoesNotContain(Card(2) + "accept", p.Session.Buttons());
-            Assert.Contains("®", TextAt(Card(2) + "accept/price"));
+            Assert.Contains("®", Play.TextAt(Card(2) + "accept/price"));
             Assert.Equal(500, G.decod(G.PL.coins));
             Assert.Equal(5, G.decod(G.PL.keys));
         }
@@ -111,8 +108,8 @@ namespace Tests
             p.Do("wait 1.5", "click Canvas/main_menu/duel", "wait 1.5", "click " + Sel + "p1/root/card(Clone)/accept",
                 "click " + Sel + "right/human", "wait 0.5");
             Assert.Equal("skull_1", G.PL.cur_players[0]);
-            Assert.True(At(Sel + "p1/root/card(Clone)/accept/selected").activeSelf);
-            Assert.True(At(Sel + "right/p2/root/card(Clone)/accept/unavailable").activeSelf);
+            Assert.True(Play.At(Sel + "p1/root/card(Clone)/accept/selected").activeSelf);
+            Assert.True(Play.At(Sel + "right/p2/root/card(Clone)/accept/unavailable").activeSelf);
             string o = p.Do("click " + Sel + "right/p2/root/card(Clone)/accept");
             Assert.Contains("is not interactable", o);
             Assert.Equal("", G.PL.cur_players[1]);
