@@ -11,7 +11,6 @@ namespace UnityEngine
     public static class Engine
     {
         public static TextWriter Out = Console.Out;
-        public static event Action<string> FrameEnded;
         public static event Action OnFrame;   // raised at the start of each Step
         public static event Action OnReset;   // raised at the end of Reset
 
@@ -97,7 +96,6 @@ namespace UnityEngine
             Physics.Simulate();
             EndOfFrame();
             if (pendingLoad != null) { var n = pendingLoad; pendingLoad = null; LoadScene(n); }
-            FrameEnded?.Invoke(CurrentScene);
         }
 
         static void Phase(string method)
