@@ -4,9 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+    public enum AnimatorUpdateMode { Normal, UnscaledTime = 2 }
 
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
+    public enum WrapMode { Default = 0, Once = 1 }
 
     public class Animator : Behaviour
     {
@@ -42,7 +42,6 @@ namespace UnityEngine
     public class AnimationState
     {
         internal AnimationClip clip;
-        public string name;
         public float time;
         public float speed = 1f;
         public bool enabled;
@@ -64,7 +63,7 @@ namespace UnityEngine
             get
             {
                 if (!states.TryGetValue(name, out AnimationState s) && clip != null && clip.name == name)
-                    states[name] = s = new AnimationState { clip = clip, name = name, wrapMode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : wrapMode };
+                    states[name] = s = new AnimationState { clip = clip, wrapMode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : wrapMode };
                 return s;
             }
         }

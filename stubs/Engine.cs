@@ -18,7 +18,6 @@ namespace UnityEngine
         static readonly List<Component> components = new List<Component>();    // AddComponent order
         static readonly List<Coroutine> routines = new List<Coroutine>();
         static readonly List<Object> destroyNow = new List<Object>();
-        static readonly List<KeyValuePair<Object, float>> destroyLater = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static string pendingLoad;
@@ -43,7 +42,7 @@ namespace UnityEngine
             // the old run ends as a quitting app does: OnDisable and OnDestroy, so no script stays subscribed to a static event
             foreach (var go in objects.ToArray()) if (!go.destroyed && go.tr.parentT == null) DestroyNow(go);
             foreach (var go in objects) { go.destroyed = true; foreach (var c in go.comps) c.destroyed = true; }
-            objects.Clear(); components.Clear(); routines.Clear(); destroyNow.Clear(); destroyLater.Clear();
+            objects.Clear(); components.Clear(); routines.Clear(); destroyNow.Clear();
             pendingLoad = null; CurrentScene = null; building = 0; QuitRequested = false;
             Time.ResetClock();
             Physics.Reset();
@@ -65,7 +64,7 @@ namespace UnityEngine
             }
             pendingLoad = null;
             foreach (var go in objects.ToArray())
-                if (!go.destroyed && go.tr.parentT == null && !go.prefab && !go.keep) DestroyNow(go);
+                if (!go.destroyed && go.tr.parentT == null && !go.prefab) DestroyNow(go);
             Compact();
             CurrentScene = name;
             building++;
@@ -117,11 +116,6 @@ namespace UnityEngine
         {
             foreach (var c in components.ToArray()) if (c.live && !c.destroyed) yield return c;
         }
-        internal static void KeepOnLoad(Object o)
-        {
-            var go = o as GameObject ?? (o as Component)?.gameObject;
-            if (go != null) go.tr.root.go.keep = true;
-        }
         internal static void BeginBuild() => building++;
         internal static void EndBuild() => building--;
 
@@ -146,7 +140,7 @@ namespace UnityEngine
                 bool want = !c.destroyed && go.activeInHierarchy && c.WantsEnabled;
                 if (want && !c.live) { c.live = true; Call(c, "OnEnable"); }
                 else if (!want && c.live) { c.live = false; Call(c, "OnDisable"); }
-                if (!go.activeInHierarchy && c is MonoBehaviour) StopRoutines(c, null); // coroutines die with the object's activity
+                if (!go.activeInHierarchy && c is MonoBehaviour) StopRoutines(c); // coroutines die with the object's activity
             }
         }
 
@@ -166,17 +160,14 @@ namespace UnityEngine
         }
 
         // ---- destroy ----
-        internal static void QueueDestroy(Object o, float t)
+        internal static void QueueDestroy(Object o)
         {
             if (Object.Dead(o)) return;
-            if (t > 0) destroyLater.Add(new KeyValuePair<Object, float>(o, Time.time + t));
-            else if (!o.destroyQueued) { o.destroyQueued = true; destroyNow.Add(o); }
+            if (!o.destroyQueued) { o.destroyQueued = true; destroyNow.Add(o); }
         }
 
         static void EndOfFrame()
         {
-            for (int i = destroyLater.Count - 1; i >= 0; i--)
-                if (Time.time >= destroyLater[i].Value) { QueueDestroy(destroyLater[i].Key, 0); destroyLater.RemoveAt(i); }
             for (int i = 0; i < destroyNow.Count; i++) DestroyNow(destroyNow[i]);
             destroyNow.Clear();
             Compact();
@@ -204,7 +195,7 @@ namespace UnityEngine
             {
                 if (c.live) { c.live = false; Call(c, "OnDisable"); }
                 if (c.awoken) Call(c, "OnDestroy");
-                StopRoutines(c, null);
+                StopRoutines(c);
                 c.go.comps.Remove(c);
                 c.destroyed = true;
             }
@@ -221,7 +212,7 @@ namespace UnityEngine
             foreach (var c in go.comps.ToArray())
             {
                 if (c.awoken && !c.destroyed) Call(c, "OnDestroy");
-                StopRoutines(c, null);
+                StopRoutines(c);
                 c.destroyed = true;
             }
             go.destroyed = true;
@@ -269,11 +260,10 @@ namespace UnityEngine
             }
             routines.RemoveAll(r => r.done);
         }
-        internal static void StopRoutine(Coroutine c) => c.done = true;
-        internal static void StopRoutines(Component owner, IEnumerator routine)
+        internal static void StopRoutines(Component owner)
         {
             foreach (var c in routines)
-                if (c.owner == (object)owner && (routine == null || c.routine == routine)) c.done = true;
+                if (c.owner == (object)owner) c.done = true;
         }
     }
 }

@@ -8,7 +8,7 @@ namespace FyberPlugin
 {
     public enum AdFormat { INTERSTITIAL, REWARDED_VIDEO }
 
-    public enum AdStatus { OK, Error }
+    public enum AdStatus { OK }
 
     public class AdResult
     {

@@ -15,7 +15,6 @@ namespace UnityEngine
         public Color(float r, float g, float b) : this(r, g, b, 1f) { }
         public static Color white => new Color(1, 1, 1, 1);
         public static Color black => new Color(0, 0, 0, 1);
-        public static Color clear => new Color(0, 0, 0, 0);
         public static Color Lerp(Color x, Color y, float t)
         {
             t = Mathf.Clamp01(t);
@@ -28,13 +27,7 @@ namespace UnityEngine
     {
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public Vector2 position => new Vector2(x, y);
         public Vector2 size => new Vector2(width, height);
-        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
-        public float xMin => x;
-        public float yMin => y;
-        public float xMax => x + width;
-        public float yMax => y + height;
         public override string ToString() => string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
     }
 
@@ -58,15 +51,6 @@ namespace UnityEngine
             get => (Keyframe[])k.Clone();
             set { k = (Keyframe[])(value ?? new Keyframe[0]).Clone(); Array.Sort(k, (p, q) => p.time.CompareTo(q.time)); }
         }
-        public int length => k.Length;
-        public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
-        {
-            float s = (v1 - v0) / (t1 - t0);
-            return new AnimationCurve(new Keyframe(t0, v0, 0, s), new Keyframe(t1, v1, s, 0));
-        }
-        public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) =>
-            new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
-
         public float Evaluate(float t)
         {
             if (k.Length == 0) return 0f;
@@ -82,12 +66,11 @@ namespace UnityEngine
         }
     }
 
-    // Keeps named colours and texture offsets; "_Color", "_MainTex" back color/mainTexture/mainTextureOffset.
+    // Keeps named colours and texture offsets.
     public class Material : Object
     {
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-        readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
         /// <summary>Host side: a blank material (Unity makes them from a shader).</summary>
         public Material() { }
         public Material(Material source)
@@ -95,15 +78,10 @@ namespace UnityEngine
             name = source.name;
             foreach (var p in source.colors) colors[p.Key] = p.Value;
             foreach (var p in source.offsets) offsets[p.Key] = p.Value;
-            foreach (var p in source.textures) textures[p.Key] = p.Value;
         }
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => textures.TryGetValue("_MainTex", out var t) ? t : null; set => textures["_MainTex"] = value; }
-        public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
         public void SetColor(string name, Color value) => colors[name] = value;
         public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : default(Color);
         public void SetTextureOffset(string name, Vector2 value) => offsets[name] = value;
-        public Vector2 GetTextureOffset(string name) => offsets.TryGetValue(name, out var v) ? v : Vector2.zero;
     }
 
     // Pixels are RGBA bytes, rows from the bottom up as in Unity.
@@ -118,8 +96,7 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public static RenderTexture active;
-        public int depth;
-        public RenderTexture(int width, int height, int depth) { Allocate(width, height); this.depth = depth; }
+        public RenderTexture(int width, int height, int depth) { Allocate(width, height); }
     }
 
     public class Texture2D : Texture
@@ -188,9 +165,7 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 
     // Draws nothing; keeps enabled and its material. `material` makes this renderer's own copy on first use.
@@ -226,7 +201,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f;
         public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0f);
         public RenderTexture targetTexture;
 
@@ -296,11 +270,9 @@ namespace UnityEngine
     public class TextGenerator
     {
         readonly List<UIVertex> v;
-        public TextGenerator() : this(50) { }
         public TextGenerator(int initialCapacity) { v = new List<UIVertex>((initialCapacity + 1) * 4); }
         public IList<UIVertex> verts => v;
         public int vertexCount => v.Count;
-        public int characterCount => v.Count / 4;
 
         public bool Populate(string str, TextGenerationSettings settings)
         {

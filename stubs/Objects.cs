@@ -30,18 +30,14 @@ namespace UnityEngine
         public override bool Equals(object o) => o == null ? Dead(this) : ReferenceEquals(this, o);
         public override int GetHashCode() => base.GetHashCode();
 
-        public static void Destroy(Object obj) => Engine.QueueDestroy(obj, 0f);
-        public static void Destroy(Object obj, float t) => Engine.QueueDestroy(obj, t);
-        public static void DontDestroyOnLoad(Object obj) => Engine.KeepOnLoad(obj);
+        public static void Destroy(Object obj) => Engine.QueueDestroy(obj);
 
         public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, default, default);
         public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, default, default);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Clone(original, parent, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
     }
 
     public sealed class GameObject : Object
@@ -50,9 +46,7 @@ namespace UnityEngine
         internal Transform tr;
         internal bool selfActive = true;
         internal bool prefab;
-        internal bool keep;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, null) { }
         public GameObject(string name, params Type[] components)
         {
@@ -118,19 +112,6 @@ namespace UnityEngine
             foreach (var c in comps) if (c is T t) l.Add(t);
             return l.ToArray();
         }
-        public T GetComponentInChildren<T>(bool includeInactive = false) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            if (!includeInactive && !activeInHierarchy) return null;
-            var c = GetComponent(type);
-            if (c != null) return c;
-            foreach (var ch in tr.children)
-            {
-                c = ch.go.GetComponentInChildren(type, includeInactive);
-                if (c != null) return c;
-            }
-            return null;
-        }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var l = new List<T>();
@@ -161,10 +142,6 @@ namespace UnityEngine
         public Transform transform => go?.tr;
         public override string name { get => go?.name; set { if (go != null) go.name = value; } }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         internal virtual bool WantsEnabled => true;
     }
 
@@ -176,7 +153,6 @@ namespace UnityEngine
             get => enabledFlag;
             set { if (enabledFlag == value) return; enabledFlag = value; if (go != null) Engine.Refresh(go, false); }
         }
-        public bool isActiveAndEnabled => enabledFlag && go != null && go.activeInHierarchy;
         internal override bool WantsEnabled => enabledFlag;
     }
 
@@ -192,9 +168,6 @@ namespace UnityEngine
             }
             return Engine.StartRoutine(this, routine);
         }
-        public void StopCoroutine(Coroutine c) { if (c != null && c.owner == this) Engine.StopRoutine(c); }
-        public void StopCoroutine(IEnumerator routine) => Engine.StopRoutines(this, routine);
-        public void StopAllCoroutines() => Engine.StopRoutines(this, null);
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -226,10 +199,8 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public static class SceneManager
-    {
-        public static void LoadScene(string sceneName) => Application.LoadLevel(sceneName);
-    }
+    // Nothing in the game calls it; this type only makes the namespace the game imports exist.
+    public static class SceneManager { }
 }
 
 namespace UnityEngine

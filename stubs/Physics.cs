@@ -42,7 +42,6 @@ namespace UnityEngine
     {
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
-        public float mass { get; set; } = 1f;
         public Vector3 velocity { get; set; }
         Vector3 angular;
         public Vector3 angularVelocity // radians per second, capped at Unity's default 7
@@ -54,11 +53,6 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Collider collider { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
     }
 
@@ -69,8 +63,6 @@ namespace UnityEngine
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity) =>
             Cast(origin, direction, 0f, maxDistance, out _);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity) =>
-            Cast(origin, direction, 0f, maxDistance, out hitInfo);
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity) =>
             Cast(origin, direction, radius, maxDistance, out hitInfo);
 
@@ -87,30 +79,25 @@ namespace UnityEngine
                 if (!c.WorldBox(out var min, out var max)) continue;
                 var grow = new Vector3(radius, radius, radius);
                 min -= grow; max += grow;
-                if (!Slab(origin, d, min, max, out float t, out Vector3 n) || t > best) continue;
+                if (!Slab(origin, d, min, max, out float t) || t > best) continue;
                 best = t; found = true;
-                hit = new RaycastHit { collider = c, distance = t, normal = n, point = origin + d * t - n * radius };
+                hit = new RaycastHit { distance = t };
             }
             return found;
         }
 
-        static bool Slab(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out float tEnter, out Vector3 normal)
+        static bool Slab(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out float tEnter)
         {
             float tn = float.NegativeInfinity, tf = float.PositiveInfinity;
-            normal = Vector3.zero; tEnter = 0;
+            tEnter = 0;
             for (int a = 0; a < 3; a++)
             {
                 float oa = a == 0 ? o.x : a == 1 ? o.y : o.z, da = a == 0 ? d.x : a == 1 ? d.y : d.z;
                 float lo = a == 0 ? min.x : a == 1 ? min.y : min.z, hi = a == 0 ? max.x : a == 1 ? max.y : max.z;
                 if (Math.Abs(da) < 1e-8f) { if (oa < lo || oa > hi) return false; continue; }
                 float t1 = (lo - oa) / da, t2 = (hi - oa) / da;
-                float sign = -1;
-                if (t1 > t2) { (t1, t2) = (t2, t1); sign = 1; }
-                if (t1 > tn)
-                {
-                    tn = t1;
-                    normal = new Vector3(a == 0 ? sign : 0, a == 1 ? sign : 0, a == 2 ? sign : 0);
-                }
+                if (t1 > t2) (t1, t2) = (t2, t1);
+                tn = Math.Max(tn, t1);
                 tf = Math.Min(tf, t2);
                 if (tn > tf) return false;
             }

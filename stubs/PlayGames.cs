@@ -11,25 +11,20 @@ using GooglePlayGames.BasicApi.SavedGame;
 
 namespace GooglePlayGames.BasicApi
 {
-    public enum DataSource { ReadCacheOrNetwork, ReadNetworkOnly }
+    public enum DataSource { ReadCacheOrNetwork }
 
     public class PlayGamesClientConfiguration
     {
-        public bool EnableSavedGames { get; private set; }
-
         public class Builder
         {
-            private bool savedGames;
-
             public Builder EnableSavedGames()
             {
-                savedGames = true;
                 return this;
             }
 
             public PlayGamesClientConfiguration Build()
             {
-                return new PlayGamesClientConfiguration { EnableSavedGames = savedGames };
+                return new PlayGamesClientConfiguration();
             }
         }
     }
@@ -40,7 +35,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
     public enum SavedGameRequestStatus { Success = 1, BadInputError = -3, AuthenticationError = -4 }
 
     // There is one device and one copy of each file here, so no conflict ever needs resolving.
-    public enum ConflictResolutionStrategy { UseLongestPlaytime, UseOriginal, UseUnmerged }
+    public enum ConflictResolutionStrategy { UseLongestPlaytime }
 
     public interface ISavedGameMetadata
     {
@@ -51,12 +46,10 @@ namespace GooglePlayGames.BasicApi.SavedGame
     public class SavedGameMetadataUpdate
     {
         public string UpdatedDescription { get; private set; }
-        public TimeSpan? UpdatedPlayedTime { get; private set; }
 
         public class Builder
         {
             private string description;
-            private TimeSpan? playedTime;
 
             public Builder WithUpdatedDescription(string description)
             {
@@ -66,13 +59,12 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
             public Builder WithUpdatedPlayedTime(TimeSpan playedTime)
             {
-                this.playedTime = playedTime;
                 return this;
             }
 
             public SavedGameMetadataUpdate Build()
             {
-                return new SavedGameMetadataUpdate { UpdatedDescription = description, UpdatedPlayedTime = playedTime };
+                return new SavedGameMetadataUpdate { UpdatedDescription = description };
             }
         }
     }
@@ -100,7 +92,6 @@ namespace GooglePlayGames
 
         public bool authenticated { get { return platform.IsAuthenticated(); } }
         public string userName { get { return authenticated ? "Player" : string.Empty; } }
-        public string id { get { return authenticated ? "local_player" : string.Empty; } }
         // The game's configuration never asks for the e-mail scope, so, as with the real plugin, no address is known.
         public string Email { get { return string.Empty; } }
 
@@ -252,7 +243,6 @@ namespace GooglePlayGames
             public bool IsOpen { get; set; }
             public string Filename { get; set; }
             public string Description { get; set; }
-            public TimeSpan TotalTimePlayed { get; set; }
         }
 
         // Saved games of the one local player: <data folder>/playgames/<name>. A commit closes the file, as on the device.
@@ -313,8 +303,6 @@ namespace GooglePlayGames
                     saved.IsOpen = false;
                     if (updateForMetadata.UpdatedDescription != null)
                         saved.Description = updateForMetadata.UpdatedDescription;
-                    if (updateForMetadata.UpdatedPlayedTime.HasValue)
-                        saved.TotalTimePlayed = updateForMetadata.UpdatedPlayedTime.Value;
                     SdkFrames.Say("playgames: wrote saved game " + saved.Filename + " (" + updatedBinaryData.Length + " bytes, \""
                         + saved.Description + "\")");
                     callback(SavedGameRequestStatus.Success, saved);

@@ -16,7 +16,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time => (float)timeD;
         public static float unscaledTime => (float)unscaledD;
-        public static float realtimeSinceStartup => (float)realD;
         public static int frameCount { get; private set; }
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -42,62 +41,43 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
-        Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
+        Escape = 27, Space = 32,
+        Keypad0 = 256,
+        RightArrow = 275, LeftArrow,
+        LeftShift = 304, LeftControl = 306,
     }
 
     public static class Input
     {
-        static HashSet<KeyCode> pending = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        static bool mousePending, mouseHeld, mouseDown, mouseUp;
-        public static Vector3 mousePosition { get; private set; }
+        static HashSet<KeyCode> pending = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
+        static bool mousePending, mouseHeld;
 
         // host side
         public static void PressKey(KeyCode k) => pending.Add(k);
-        public static void SetMouse(bool held, Vector3 position) { mousePending = held; mousePosition = position; }
+        public static void SetMouse(bool held, Vector3 position) { mousePending = held; }
 
         public static bool GetKeyDown(KeyCode k) => down.Contains(k);
-        public static bool GetKey(KeyCode k) => down.Contains(k);
-        public static bool GetKeyUp(KeyCode k) => up.Contains(k);
         public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
-        public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
-        public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
 
         internal static void BeginFrame()
         {
-            up = down; up.ExceptWith(pending);
             down = pending; pending = new HashSet<KeyCode>();
-            mouseDown = mousePending && !mouseHeld;
-            mouseUp = !mousePending && mouseHeld;
             mouseHeld = mousePending;
         }
         internal static void Clear()
         {
-            pending.Clear(); down.Clear(); up.Clear();
-            mousePending = mouseHeld = mouseDown = mouseUp = false;
-            mousePosition = Vector3.zero;
+            pending.Clear(); down.Clear();
+            mousePending = mouseHeld = false;
         }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
 
-    public enum SystemLanguage
-    {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-        Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean,
-        Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
-    }
+    public enum SystemLanguage { English = 10, Russian = 30 }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork = 2 }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Log = 3, Exception }
 
     public static class Application
     {
@@ -145,7 +125,6 @@ namespace UnityEngine
             Application.RaiseLog(s, trace, type);
         }
         public static void Log(object message) => Write(message, "", LogType.Log);
-        public static void LogWarning(object message) => Write(message, "", LogType.Warning);
         public static void LogError(object message) => Write(message, "", LogType.Error);
         public static void LogFormat(string format, params object[] args) => Write(string.Format(format, args), "", LogType.Log);
         public static void LogException(Exception e)
@@ -168,10 +147,8 @@ namespace UnityEngine
         public static void DeleteKey(string key) { if (values.Remove(key)) Save(); }
         public static void DeleteAll() { values.Clear(); Save(); }
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) { values[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { values[key] = value; Save(); }
         public static void SetString(string key, string value) { values[key] = value ?? ""; Save(); }
 
         // one entry a line: type letter, tab, key, tab, value (tabs, newlines and backslashes escaped)
@@ -180,8 +157,8 @@ namespace UnityEngine
             var sb = new StringBuilder();
             foreach (var kv in values)
             {
-                string t = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-                string v = kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
+                string t = kv.Value is int ? "i" : "s";
+                string v = Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
                 sb.Append(t).Append('\t').Append(Esc(kv.Key)).Append('\t').Append(Esc(v)).Append('\n');
             }
             Directory.CreateDirectory(Application.persistentDataPath);
@@ -200,7 +177,6 @@ namespace UnityEngine
                 if (p.Length != 3) continue;
                 string key = Unesc(p[1]), v = Unesc(p[2]);
                 if (p[0] == "i" && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) values[key] = i;
-                else if (p[0] == "f" && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) values[key] = f;
                 else if (p[0] == "s") values[key] = v;
             }
         }
@@ -221,10 +197,9 @@ namespace UnityEngine
 
     // inspector attributes: no effect outside the editor, except SerializeField (read by the serializer in Objects.cs)
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute(float height) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
 }

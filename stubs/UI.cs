@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public class CanvasGroup : Behaviour
     {
-        public float alpha = 1f;
         public bool interactable = true;
         public bool blocksRaycasts = true;
         public bool ignoreParentGroups;
@@ -64,7 +63,6 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
 
     public class Selectable : MonoBehaviour
