@@ -139,7 +139,7 @@ namespace Tests
         }
 
         [Fact]
-        public void MagnetPullsCoinsAndHearts()
+        public void MagnetPullsCoinsHeartsAndCatchableBombs()
         {
             using var p = new Play();
             bike me = Ready(p, 6, "vampire_1");
@@ -149,9 +149,93 @@ namespace Tests
             Put(sk, c + new Vector3(6, 0.6f, 0));
             sk.GetComponent<skeleton>().kill(Vector3.right);        // its coin drops 6 ahead
             heart3d heart = G.MAP.add_heart3d(c + new Vector3(5, 0, 2));
+            G.MAP.get_bomb_soloboss().prepare_bomb(c + new Vector3(4, 0.8f, 3), true, false);   // hovering boss bombs
+            bomb_soloboss plain = G.MAP.get_bomb_soloboss();
+            plain.prepare_bomb(c + new Vector3(4, 0.8f, -3), false, false);
             p.Do("wait 2");
             Assert.Equal(1, me.coins);
             Assert.Equal(new[] { heart }, me.HEARTS);
+            Assert.Same(G.MAP.OBJS.BOMB, me.BOMB);   // the catchable one pulled into its hands
+            Assert.Equal(c.z - 3, plain.transform.position.z, 2);
+        }
+
+        [Theory]
+        [InlineData(false, 2)]
+        [InlineData(true, 0)]   // megabomb_range widens the 1.25 burst, and it hits twice
+        public void MegabombBurstsWiderAndHitsTwice(bool mega, int heartsLeft)
+        {
+            using var p = new Play();
+            bike me = Ready(p, 0, "skull_1");
+            G.MAP.add_heart3d(me.transform.position);
+            G.MAP.add_heart3d(me.transform.position);
+            p.Do("click Canvas/GAME_SOLO/tap");
+            var steer = new Steer(p, me);
+            for (int f = 0; f < 70; f++) steer.Frame(0);   // till the start's invulnerability is over
+            Vector3 c = me.transform.position;              // a boss bomb bursting 2.5 aside
+            bomb_soloboss b = G.MAP.get_bomb_soloboss();
+            b.prepare_bomb(c + new Vector3(0.3f, 0, 2.5f), false, mega);
+            b.drop(c.z + 2.5f);
+            p.Do("wait 0.05");
+            Assert.Equal(heartsLeft, me.HEARTS.Count);
+        }
+
+        // A duel of a and b picked directly (the select screen is DuelTests' path), both charged, standing still.
+        static (bike, bike) Duel(Play p, string a, string b)
+        {
+            p.Do("wait 1.5");
+            G.GAME.get_CHAR(a).opened = G.GAME.get_CHAR(b).opened = true;
+            G.PL.cur_players[0] = a;
+            G.PL.cur_players[1] = b;
+            G.FADER.show_group("GAME_PVP");
+            p.Do("wait 1.5");
+            G.PL.players[0].ABILITY_PHASE = G.PL.players[1].ABILITY_PHASE = 1;
+            p.Do("wait 0.1");
+            return (G.PL.players[0], G.PL.players[1]);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]   // the rival's shield, from its button ability2, keeps the blades off
+        public void SpinnerCutsThePassingRivalUnlessShielded(bool shield)
+        {
+            using var p = new Play();
+            var (me, rival) = Duel(p, "pumpkin_1", "skull_1");
+            p.Do("click Canvas/GAME_PVP/ability1");
+            if (shield) p.Do("click Canvas/GAME_PVP/ability2");
+            Assert.Equal(shield, rival.ABILITY_ABL.gameObject.activeSelf);
+            // Space makes rider 1 pass rider 2, put 1.5 aside: in the blades' reach (2), out of a ram's (1).
+            rival.transform.position = me.transform.position + new Vector3(5, 0, 1.5f);
+            p.Do("key Space", "wait 1");
+            Assert.True(me.ABILITY_ABL.gameObject.activeSelf);
+            Assert.Equal(shield, rival.RBmoto.isKinematic);
+        }
+
+        [Theory]
+        [InlineData("ghost_1", "skull_1", 0)]   // player 1's copter, at the rival ahead
+        [InlineData("skull_1", "witch_1", 1)]   // player 2's cannon, back at the rival behind
+        public void GunsHitTheRivalFor100(string a, string b, int shooter)
+        {
+            using var p = new Play();
+            Duel(p, a, b);
+            bike me = G.PL.players[shooter], rival = G.PL.players[1 - shooter];
+            Transform bullet = me.ABILITY_ABL.gameObject.GetComponentsInChildren<abltH_bullet>(true)[0].transform;
+            // Both held on the centre line (steering two by taps is flaky), the rival on the flying bullet's line.
+            void Frames(int n)
+            {
+                for (int f = 0; f < n && rival.RBmoto.isKinematic; f++)
+                {
+                    me.transform.position = new Vector3(me.transform.position.x, 0, 0);
+                    rival.transform.position = new Vector3(rival.transform.position.x, 0, bullet.gameObject.activeInHierarchy ? bullet.position.z : 0);
+                    p.Session.Execute("wait 0.0167");
+                }
+            }
+            p.Do("click Canvas/GAME_PVP/control/P1");
+            Frames(66);
+            int s = G.decod(me.score);
+            p.Do("click Canvas/GAME_PVP/ability" + (shooter + 1));
+            Frames(180);
+            Assert.False(rival.RBmoto.isKinematic);
+            Assert.Equal(100, G.decod(me.score) - s);
         }
 
         [Theory]

@@ -131,6 +131,35 @@ namespace Tests
         }
 
         [Fact]
+        public void AThrownBombThatReachesTheRivalScoresOnIt()
+        {
+            using var p = new Play();
+            StartDuel(p, bot: false);
+            bike a = G.PL.players[0], b = G.PL.players[1];
+            p.Do("click " + Pvp + "control/P1", "wait 1.1");
+            bomb bo = G.MAP.OBJS.BOMB;   // set-up: the duel bomb at rider 1 (its block comes ~10 s in)
+            bo.reset_bomb();
+            bo.gameObject.SetActive(true);
+            bo.transform.position = a.transform.position + new Vector3(0.5f, 0, 0);
+            int s = 0;
+            // Rider 1 throws when its swinging arrow points ahead; the rival is held on the bomb's line.
+            for (int f = 0; f < 400 && b.RBmoto.isKinematic; f++)
+            {
+                b.transform.position = new Vector3(b.transform.position.x, 0, a.BOMB ? 0 : bo.transform.position.z);
+                if (a.BOMB && bo.bomb_phase > 0.06f && Mathf.Abs(Mathf.Sin(bo.bomb_phase * 30)) < 0.15f)
+                {
+                    s = G.decod(a.score);
+                    p.Do("click " + Pvp + "control/P1");
+                }
+                p.Session.Execute("wait 0.0167");
+            }
+            Assert.Same(a, bo.old_owner);
+            Assert.False(b.RBmoto.isKinematic);
+            Assert.True(a.RBmoto.isKinematic);   // spared by its throw cooldown
+            Assert.InRange(G.decod(a.score) - s, 30, 35);  // kill_rival (+ a skeleton on the way)
+        }
+
+        [Fact]
         public void BotCatchesAimsAndThrowsAMegabomb()
         {
             using var p = new Play();
