@@ -173,7 +173,7 @@ public class nui : MonoBehaviour
                 G.PL.chest_score = G.PL.chest_score_need;
             }
             // The chest screen shows only for a gain of more than 25 or a fill past 75 percent.
-            if (G.PL.chest_score - G.PL.chest_score_old > 25 || G.PL.chest_score > G.PL.chest_score_need * 0.75f)
+            if (G.PL.chest_score - G.PL.chest_score_old > 25 || G.decod(G.PL.chest_score) > G.decod(G.PL.chest_score_need) * 0.75f)
             {
                 G.NUI.show_group("SCORE_CHEST");
                 return;

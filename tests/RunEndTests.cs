@@ -107,6 +107,7 @@ namespace Tests
         // chest comes, or, on the key turn (chest_key 0, while locked riders still need keys), for a key.
         [Theory]
         [InlineData(0, 10, 3, false, 0, 0, "10/100")]
+        [InlineData(60, 12, 3, false, 0, 0, "72/100")]   // 72 of 100 is not yet past 75 percent
         [InlineData(90, 20, 1, true, 50, 0, "0/200")]
         [InlineData(90, 20, 0, true, 0, 1, "0/100")]
         public void TheChestFillsAndOpensForCoinsOrAKey(int chest, int score, int chestKey, bool shown, int coins, int keys, string after)
