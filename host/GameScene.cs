@@ -2,6 +2,7 @@
 // the cameras and the service objects, set the way the Unity inspector would have held them. The UI part is
 // GameSceneUi.cs (BuildUi). Missing art is blank: empty materials, 1x1 sprites, silent clips.
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Purchasing;
@@ -35,6 +36,21 @@ namespace Host
         // Ground marks that would show behind the menus (nui.hide_in_menu_ps clears them).
         static readonly string[] HideInMenu = { "dirt", "oil_dirt", "bang_trail", "megabang_trail", "bullet_trail" };
 
+        // The inspector's values for the scene's debug component (start option --debug NAME=VALUE).
+        static readonly List<(FieldInfo field, object value)> DebugValues = new List<(FieldInfo, object)>();
+
+        /// <summary>Keeps NAME=VALUE for the debug component's int or bool field NAME; false if there is none or VALUE isn't its type.</summary>
+        public static bool SetDebug(string nameValue)
+        {
+            string[] nv = nameValue.Split('=', 2);
+            FieldInfo f = typeof(debug).GetField(nv[0], BindingFlags.Public | BindingFlags.Instance);
+            if (nv.Length < 2 || f == null) return false;
+            if (f.FieldType == typeof(bool) && bool.TryParse(nv[1], out bool b)) DebugValues.Add((f, b));
+            else if (f.FieldType == typeof(int) && int.TryParse(nv[1], out int i)) DebugValues.Add((f, i));
+            else return false;
+            return true;
+        }
+
         public static void Build()
         {
             // G first: its Awake copies the shares into the statics every other script reads.
@@ -46,6 +62,7 @@ namespace Host
             BuildEffects(g);
 
             g.shares.DBG = Add<debug>("debug");
+            foreach (var (field, value) in DebugValues) field.SetValue(g.shares.DBG, value);
             g.shares.DEV2DEV = Add<dev2dev_my_controller>("dev2dev");
             g.shares.SL = Add<save_load>("save_load");
             g.shares.LB = BuildLeaderboards();

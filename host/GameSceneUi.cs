@@ -216,8 +216,9 @@ namespace Host
             }
             El(gp, control.gameObject);
             El(gp, Btn("pause", gp.transform, "pause", () => N.show_group("PAUSE")).gameObject);
-            nuiH_ability ab1 = AbilityButton("ability1", gp.transform, 0);
-            nuiH_ability ab2 = AbilityButton("ability2", gp.transform, 1);
+            // Each player's ability button sits on that player's panel, so a bot's is neither shown nor pressable.
+            nuiH_ability ab1 = AbilityButton("ability1", control.P[0].transform, 0);
+            nuiH_ability ab2 = AbilityButton("ability2", control.P[1].transform, 1);
             El(gp, ab1.gameObject);
             El(gp, ab2.gameObject);
             nuiG_GAME_PVP pvpHud = UI<nuiG_GAME_PVP>("hud", gp.transform);

@@ -1,6 +1,6 @@
-// The start: `dotnet run --project host -- [--data DIR] [--seed N]`, then one command a line on standard input
-// (click PATH, buttons, key NAME, drag PATH DX DY, wait SECONDS, state, quit) until quit, end of input or
-// Application.Quit.
+// The start: `dotnet run --project host -- [--data DIR] [--seed N] [--debug NAME=VALUE ...]`, then one command a
+// line on standard input (click PATH, buttons, texts, key NAME, drag PATH DX DY, wait SECONDS, state, quit) until
+// quit, end of input or Application.Quit.
 using System;
 using System.IO;
 
@@ -16,9 +16,10 @@ namespace Host
             {
                 if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
                 else if (args[i] == "--seed" && i + 1 < args.Length && int.TryParse(args[i + 1], out int s)) { seed = s; i++; }
+                else if (args[i] == "--debug" && i + 1 < args.Length && GameScene.SetDebug(args[i + 1])) i++;
                 else
                 {
-                    Console.Error.WriteLine("usage: Host [--data DIR] [--seed N]");
+                    Console.Error.WriteLine("usage: Host [--data DIR] [--seed N] [--debug NAME=VALUE ...]");
                     return 2;
                 }
             }

@@ -64,6 +64,11 @@ namespace Host
                         Say("buttons: " + list.Count);
                         foreach (string p in list) Say("  " + p);
                         break;
+                    case "texts":
+                        var texts = Texts();
+                        Say("texts: " + texts.Count);
+                        foreach (string t in texts) Say("  " + t);
+                        break;
                     case "key":
                         if (w.Length != 2) Say("key: NAME missing");
                         else Key(w[1]);
@@ -85,7 +90,7 @@ namespace Host
                         ended = true;
                         break;
                     default:
-                        Say("error: unknown command '" + w[0] + "' (click, buttons, key, drag, wait, state, quit)");
+                        Say("error: unknown command '" + w[0] + "' (click, buttons, texts, key, drag, wait, state, quit)");
                         break;
                 }
             }
@@ -233,6 +238,17 @@ namespace Host
             foreach (GameObject ch in new List<GameObject>(Children(go.transform))) Collect(ch, list);
         }
 
+        // ---------------------------------------------------------------- texts
+        /// <summary>Each UI Text on screen now (active and enabled), as "PATH: text" with line breaks shown as \n.</summary>
+        public List<string> Texts()
+        {
+            var list = new List<string>();
+            foreach (GameObject root in Engine.Roots)
+                foreach (Text t in root.GetComponentsInChildren<Text>())
+                    if (t.enabled) list.Add(PathOf(t.transform) + ": " + t.text.Replace("\n", "\\n"));
+            return list;
+        }
+
         /// <summary>Presses the first pressable button at PATH (its onClick), then runs one frame.</summary>
         public bool Click(string path)
         {
@@ -288,7 +304,8 @@ namespace Host
         }
 
         // ---------------------------------------------------------------- state
-        /// <summary>state: screen=… coins=… keys=… best=… chest=SCORE/NEED boss=… timeScale=… riders=NAME:SCORE:riding|crashed,…</summary>
+        /// <summary>state: screen=… coins=… keys=… best=… chest=SCORE/NEED boss=… timeScale=… riders=NAME:SCORE:riding|crashed:z=Z:way=Z,…
+        /// (way: the track's z 3.5 ahead of the rider, where the bot aims)</summary>
         public string State()
         {
             var s = new StringBuilder("state: screen=");
@@ -316,10 +333,13 @@ namespace Host
             {
                 var riders = new List<string>();
                 foreach (bike b in pl.players)
-                    if (b) riders.Add(b.name + ":" + G.decod(b.score) + ":" + (b.RBmoto.isKinematic ? "riding" : "crashed"));
+                    if (b) riders.Add(b.name + ":" + G.decod(b.score) + ":" + (b.RBmoto.isKinematic ? "riding" : "crashed")
+                        + ":z=" + F(b.transform.position.z) + ":way=" + F(G.MAP.get_way_zad(b.transform.position.x + 3.5f).x));
                 s.Append(string.Join(",", riders));
             }
             return s.ToString();
         }
+
+        static string F(float f) => f.ToString("0.0", CultureInfo.InvariantCulture);
     }
 }

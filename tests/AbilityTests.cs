@@ -200,8 +200,8 @@ namespace Tests
         {
             using var p = new Play();
             var (me, rival) = Duel(p, "pumpkin_1", "skull_1");
-            p.Do("click Canvas/GAME_PVP/ability1");
-            if (shield) p.Do("click Canvas/GAME_PVP/ability2");
+            p.Do("click Canvas/GAME_PVP/control/P1/ability1");
+            if (shield) p.Do("click Canvas/GAME_PVP/control/P2/ability2");
             Assert.Equal(shield, rival.ABILITY_ABL.gameObject.activeSelf);
             // Space makes rider 1 pass rider 2, put 1.5 aside: in the blades' reach (2), out of a ram's (1).
             rival.transform.position = me.transform.position + new Vector3(5, 0, 1.5f);
@@ -232,7 +232,7 @@ namespace Tests
             p.Do("click Canvas/GAME_PVP/control/P1");
             Frames(66);
             int s = G.decod(me.score);
-            p.Do("click Canvas/GAME_PVP/ability" + (shooter + 1));
+            p.Do("click Canvas/GAME_PVP/control/P" + (shooter + 1) + "/ability" + (shooter + 1));
             Frames(180);
             Assert.False(rival.RBmoto.isKinematic);
             Assert.Equal(100, G.decod(me.score) - s);

@@ -28,7 +28,7 @@ namespace Tests
         {
             using var p = new Play();
             StartDuel(p, bot: false);
-            Assert.EndsWith("riders=skull_1:0:riding,pumpkin_1:0:riding", p.Session.State());
+            Assert.Matches("riders=skull_1:0:riding:z=[-0-9.]+:way=[-0-9.]+,pumpkin_1:0:riding:z=", p.Session.State());
             bike a = G.PL.players[0], b = G.PL.players[1];
             Assert.False(b.BOT);
 
@@ -84,6 +84,18 @@ namespace Tests
             Assert.True(G.GAME.get_CHAR("reaper_1").winned);
             Assert.True(G.GAME.get_CHAR("ghost_1").opened);
             Assert.False(G.GAME.get_CHAR("demon_1").opened);
+        }
+
+        // A bot has no panel: its ability button is neither shown nor pressable, even charged.
+        [Fact]
+        public void TheBotsAbilityButtonIsNotThePlayers()
+        {
+            using var p = new Play();
+            StartDuel(p, bot: true);
+            G.PL.players[0].ABILITY_PHASE = G.PL.players[1].ABILITY_PHASE = 1;
+            string buttons = p.Do("wait 0.1", "buttons");
+            Assert.Contains(Pvp + "control/P1/ability1", buttons);
+            Assert.DoesNotContain("ability2", buttons);
         }
 
         [Fact]
