@@ -60,14 +60,10 @@ namespace Host
                         else Click(Rest(line, 1));
                         break;
                     case "buttons":
-                        var list = Buttons();
-                        Say("buttons: " + list.Count);
-                        foreach (string p in list) Say("  " + p);
+                        SayList("buttons", Buttons());
                         break;
                     case "texts":
-                        var texts = Texts();
-                        Say("texts: " + texts.Count);
-                        foreach (string t in texts) Say("  " + t);
+                        SayList("texts", Texts());
                         break;
                     case "key":
                         if (w.Length != 2) Say("key: NAME missing");
@@ -132,6 +128,12 @@ namespace Host
         }
 
         void Say(string s) => output.WriteLine(s);
+
+        void SayList(string command, List<string> lines)
+        {
+            Say(command + ": " + lines.Count);
+            foreach (string line in lines) Say("  " + line);
+        }
 
         static string Rest(string line, int words)
         {
