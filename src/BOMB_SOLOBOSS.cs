@@ -55,7 +55,7 @@ public class bomb_soloboss : MonoBehaviour {
 			megabombMR.material.SetColor ("_TintColor", new Color(.5f,.5f,.5f)); 
 		}
 		
-		if (takeble) {
+		if (takeble && !G.MAP.OBJS.BOMB.owner) {
 			// Keeps the player bomb glued to this one until it is picked up.
 			G.MAP.OBJS.BOMB.transform.position=this.transform.position;
 		}

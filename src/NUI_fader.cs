@@ -34,9 +34,9 @@ public class NUI_fader : MonoBehaviour {
 	{
 		if (phase < 1) {
 			float A = phase;
-			// Uses fixedDeltaTime, so the fade takes about 0.67 s no matter how the frame time
-			// changes.
-			phase+=Time.fixedDeltaTime*1.5F;
+			// Uses unscaledDeltaTime, so the fade takes about 0.67 s of real time, also while the
+			// game is paused.
+			phase+=Time.unscaledDeltaTime*1.5F;
 
 			// The target group is swapped in once, when the phase crosses the midpoint and the
 			// screen is covered.

@@ -344,12 +344,11 @@ public class map : MonoBehaviour {
 					}
 					// The bomb entry repeats until the bomb has been taken or has fallen more than
 					// 10 units behind the camera. Then it moves on and builds the next entry in
-					// the same pass, with step raised from 0 to 1 so that entry starts at its
-					// first step.
+					// the same pass, where the loop raises step from 0 to 1 so that entry starts
+					// at its first step.
 					if(BMM.step>1){
 						if(OBJS.BOMB.gameObject.active==false || OBJS.BOMB.transform.position.x<G.camT.position.x-10){
 							next_build_map_queue_state();
-							BMM.step++;
 							continue;
 						}
 						build_requests.Add("zone_decor");

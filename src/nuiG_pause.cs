@@ -39,9 +39,9 @@ public class nuiG_pause : MonoBehaviour {
 	// Update is called once per frame
 	private void Update () {
 		if (delay_unpause > 0f) {
-			// Uses fixedDeltaTime because deltaTime is zero while timeScale is 0, so the countdown
+			// Uses unscaledDeltaTime because deltaTime is zero while timeScale is 0, so the countdown
 			// still runs during the pause.
-			delay_unpause -= Time.fixedDeltaTime;
+			delay_unpause -= Time.unscaledDeltaTime;
 			if (delay_unpause < 0f) {
 				delay_unpause = 0f;
 				Time.timeScale = 1f;

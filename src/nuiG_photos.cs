@@ -263,6 +263,8 @@ public class nuiG_photos : MonoBehaviour {
 		
 		// ReadPixels copies from the active render texture, so the slot must be made active first.
 		RenderTexture.active = SSHOT.RTS[I];
+		// The texture of the previous share is released before a new one is made.
+		if (screenShot != null) Destroy(screenShot);
 		screenShot = new Texture2D(SSHOT.RTS[I].width, SSHOT.RTS[I].height);
 		screenShot.ReadPixels(new Rect(0, 0, SSHOT.RTS[I].width, SSHOT.RTS[I].height), 0, 0);
 		screenShot.Apply();

@@ -43,11 +43,11 @@ public class nuiH_button_anim : MonoBehaviour
     {
         if (phase > 0)
         {
-            // Uses fixedDeltaTime, so the decay does not follow the frame rate; a btn press lasts
-            // about 1/3 second per time_scale at the default fixed step.
-            if (CURVE == _curve.btn) phase = Mathf.Clamp01(phase - Time.fixedDeltaTime*3*time_scale);
-            if (CURVE == _curve.shop_manager) phase = Mathf.Clamp01(phase - Time.fixedDeltaTime*2*time_scale);
-            if (CURVE == _curve.new_best) phase = Mathf.Clamp01(phase - Time.fixedDeltaTime*1*time_scale);
+            // Uses unscaledDeltaTime, so the decay does not follow the frame rate or a pause; a btn
+            // press lasts about 1/3 second per time_scale.
+            if (CURVE == _curve.btn) phase = Mathf.Clamp01(phase - Time.unscaledDeltaTime*3*time_scale);
+            if (CURVE == _curve.shop_manager) phase = Mathf.Clamp01(phase - Time.unscaledDeltaTime*2*time_scale);
+            if (CURVE == _curve.new_best) phase = Mathf.Clamp01(phase - Time.unscaledDeltaTime*1*time_scale);
             set_scale();
         }
     }

@@ -285,7 +285,7 @@ public class player : MonoBehaviour {
 					}
 
 
-					if (arena_distance > 0.1F) {
+					if (arena_distance > 0.1F && players.Count > 1) {
 						if ( ((players[a].transform.position - players[1-a].transform.position).magnitude) < 1 ) {
 
 							if (players[1-a].culldown_timer <= 0 && players[1-a].RBmoto.isKinematic) {

@@ -20,6 +20,8 @@ public class save_cloud_controller : MonoBehaviour
 	private ISavedGameClient _client;
 	private List<ISavedGameMetadata> _cachedMetadata;
 	private ISavedGameMetadata _currentMetadata;
+	// Play time of the account before this run's clock started; a save adds the run's time to it.
+	private TimeSpan _playedBefore;
 
 	public Action OnMetadataOpen;
 	public Action OnLoadSnapshot;
@@ -81,6 +83,7 @@ public class save_cloud_controller : MonoBehaviour
 	}
 	public void ApplyMetadata(ISavedGameMetadata metadata)
 	{
+			_playedBefore = metadata.TotalTimePlayed - TimeSpan.FromSeconds(Time.unscaledTime);
 			_client.ReadBinaryData(metadata,OnApplyResult);
 	}
 
@@ -210,7 +213,7 @@ public class save_cloud_controller : MonoBehaviour
 		SavedGameMetadataUpdate.Builder builder = new SavedGameMetadataUpdate.Builder();
 		builder = builder
 			.WithUpdatedDescription("Saved game at " + DateTime.Now)
-				.WithUpdatedPlayedTime(TimeSpan.FromSeconds(1));
+				.WithUpdatedPlayedTime(_playedBefore + TimeSpan.FromSeconds(Time.unscaledTime));
 		SavedGameMetadataUpdate updatedMetadata = builder.Build();
 
 		if (_currentMetadata != null) {

@@ -4,6 +4,7 @@ using UnityEngine;
 
 public class save_load : MonoBehaviour {
 	private save_cloud_controller _cloudController;
+	private bool launch_counted;
     void Awake ()
 	{
 		_cloudController = gameObject.AddComponent<save_cloud_controller>();
@@ -160,12 +161,13 @@ public class save_load : MonoBehaviour {
 			G.PL.intsAD_session = PlayerPrefs.GetInt ("intsAD_session");
 		}
 
-		// Counts app launches up to 1000. It is incremented before indexing so the index is never
-		// below 0 after a load.
-		if (G.PL.intsAD_session < 1000) {
+		// Counts app launches up to 1000, once a launch: a later load from the cloud save does not
+		// count. It is incremented before indexing so the index is never below 0 after a load.
+		if (G.PL.intsAD_session < 1000 && !launch_counted) {
 			G.PL.intsAD_session++;
 			PlayerPrefs.SetInt ("intsAD_session", G.PL.intsAD_session);
 		}
+		launch_counted = true;
 
 		int A = G.PL.intsAD_session-1;
 		if (A >= G.PL.intsAD_sessions.Count) {

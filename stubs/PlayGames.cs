@@ -41,15 +41,18 @@ namespace GooglePlayGames.BasicApi.SavedGame
     {
         bool IsOpen { get; }
         string Filename { get; }
+        TimeSpan TotalTimePlayed { get; }
     }
 
     public class SavedGameMetadataUpdate
     {
         public string UpdatedDescription { get; private set; }
+        public TimeSpan? UpdatedPlayedTime { get; private set; }
 
         public class Builder
         {
             private string description;
+            private TimeSpan? playedTime;
 
             public Builder WithUpdatedDescription(string description)
             {
@@ -59,12 +62,13 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
             public Builder WithUpdatedPlayedTime(TimeSpan playedTime)
             {
+                this.playedTime = playedTime;
                 return this;
             }
 
             public SavedGameMetadataUpdate Build()
             {
-                return new SavedGameMetadataUpdate { UpdatedDescription = description };
+                return new SavedGameMetadataUpdate { UpdatedDescription = description, UpdatedPlayedTime = playedTime };
             }
         }
     }
@@ -243,9 +247,11 @@ namespace GooglePlayGames
             public bool IsOpen { get; set; }
             public string Filename { get; set; }
             public string Description { get; set; }
+            public TimeSpan TotalTimePlayed { get; set; }
         }
 
-        // Saved games of the one local player: <data folder>/playgames/<name>. A commit closes the file, as on the device.
+        // Saved games of the one local player: <data folder>/playgames/<name>, its played seconds in <name>.played.
+        // A commit closes the file, as on the device.
         private class SavedGameClient : ISavedGameClient
         {
             private readonly PlayGamesPlatform platform;
@@ -266,7 +272,9 @@ namespace GooglePlayGames
                         callback(SavedGameRequestStatus.AuthenticationError, null);
                         return;
                     }
-                    callback(SavedGameRequestStatus.Success, new SavedGameFile { IsOpen = true, Filename = filename });
+                    string played = Path.Combine(Folder(), filename + ".played");
+                    callback(SavedGameRequestStatus.Success, new SavedGameFile { IsOpen = true, Filename = filename,
+                        TotalTimePlayed = File.Exists(played) ? TimeSpan.FromSeconds(int.Parse(File.ReadAllText(played))) : TimeSpan.Zero });
                 });
             }
 
@@ -303,8 +311,13 @@ namespace GooglePlayGames
                     saved.IsOpen = false;
                     if (updateForMetadata.UpdatedDescription != null)
                         saved.Description = updateForMetadata.UpdatedDescription;
+                    if (updateForMetadata.UpdatedPlayedTime.HasValue)
+                    {
+                        saved.TotalTimePlayed = updateForMetadata.UpdatedPlayedTime.Value;
+                        File.WriteAllText(Path.Combine(Folder(), saved.Filename + ".played"), ((int)saved.TotalTimePlayed.TotalSeconds).ToString());
+                    }
                     SdkFrames.Say("playgames: wrote saved game " + saved.Filename + " (" + updatedBinaryData.Length + " bytes, \""
-                        + saved.Description + "\")");
+                        + saved.Description + "\", played " + (int)saved.TotalTimePlayed.TotalSeconds + " s)");
                     callback(SavedGameRequestStatus.Success, saved);
                 });
             }

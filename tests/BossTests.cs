@@ -31,9 +31,10 @@ namespace Tests
     public class BossTests
     {
         // The run on the boss_test queue, with the game's own debug values set before the solo menu assigns the queue.
-        static bike Ride(Play p, bool god, int fromBoss = 0, bool autokill = false)
+        static bike Ride(Play p, bool god, int fromBoss = 0, bool autokill = false, params string[] queue)
         {
             p.Do("wait 1.5");
+            if (queue.Length > 0) G.MAP.build_map_queues.Find(q => q.name == "boss_test").queue = new List<string>(queue);
             G.DBG.boss_test = true;
             G.DBG.god = god;
             G.DBG.start_from_boss = fromBoss;
@@ -95,6 +96,18 @@ namespace Tests
             for (int f = 0; f < 60 * 15 && !(G.MAP.cur_boss == 1 && boss.RBmoto.isKinematic); f++) steer.Frame(0);
             Assert.Contains("boss=1:riding", p.Session.State());
             Assert.Equal("BOSS 2", G.MAP.GROUND_txt.text);
+        }
+
+        // An entry that ends hands the next one its first step (map.build_map): a boss entry after a bomb entry
+        // still brings its boss once the bomb is left behind.
+        [Fact]
+        public void ABossEntryAfterABombEntryBringsItsBoss()
+        {
+            using var p = new Play();
+            Ride(p, god: true, queue: new[] { "bomb_pvp", "boss1", "turn" });
+            for (int f = 0; f < 60 * 20 && !G.MAP.OBJS.SOLO_BOSS.gameObject.activeSelf; f++) p.Session.Execute("wait 0.0167");
+            Assert.Contains("boss=0:riding", p.Session.State());
+            Assert.Equal("BOSS 1", G.MAP.GROUND_txt.text);
         }
 
         [Fact]

@@ -138,6 +138,17 @@ namespace Tests
         }
 
         // Picking another rider in the solo shop (bought with coins) and pressing play rides that rider.
+        // Space swaps the duel's leader (player.pos_players); a solo rider has no rival to ram and rides on.
+        [Fact]
+        public void SpaceInASoloRunLeavesTheRideGoing()
+        {
+            using var p = new Play();
+            Ride.Start(p);
+            string o = p.Do("wait 0.3", "key Space", "wait 0.5");
+            Assert.DoesNotContain("Exception", o);
+            Assert.Contains("riders=skull_1:0:riding", p.Session.State());
+        }
+
         [Fact]
         public void TheRiderPickedInTheSoloShopIsTheOneThatRides()
         {
