@@ -137,7 +137,6 @@ namespace Tests
             Assert.Equal(c0 + 5, G.decod(G.PL.coins));
         }
 
-        // Picking another rider in the solo shop (bought with coins) and pressing play rides that rider.
         // Space swaps the duel's leader (player.pos_players); a solo rider has no rival to ram and rides on.
         [Fact]
         public void SpaceInASoloRunLeavesTheRideGoing()
@@ -149,6 +148,7 @@ namespace Tests
             Assert.Contains("riders=skull_1:0:riding", p.Session.State());
         }
 
+        // Picking another rider in the solo shop (bought with coins) and pressing play rides that rider.
         [Fact]
         public void TheRiderPickedInTheSoloShopIsTheOneThatRides()
         {
