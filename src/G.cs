@@ -443,7 +443,7 @@ public class G : MonoBehaviour
 		{
 			if(ch.name == NAME)
 			{
-				GameObject new_GO = (GameObject)Instantiate(ch.GO, new Vector3(0,0,0), Quaternion.identity);
+				GameObject new_GO = Instantiate(ch.GO, new Vector3(0,0,0), Quaternion.identity);
 				new_GO.name = NAME;
 				bike bi = new_GO.GetComponent<bike>();
 				PL.players.Add(bi);

@@ -47,8 +47,7 @@ public class Leaderboards : MonoBehaviour {
 	{
 		if(GC_on && !test_mod)
 		{
-			string leaderboardID = string.Empty;
-			leaderboardID = leaderboardID_android;
+			string leaderboardID = leaderboardID_android;
 
 			if (Social.localUser.authenticated == false)
 			{

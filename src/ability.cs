@@ -45,7 +45,7 @@ public class ability : MonoBehaviour
 		{
 			// The prefab is matched by comparing the enum name with the entry name, so the names
 			// must be spelled exactly alike. Entries without a prefab are skipped.
-			if (abilityData.name == B.ABILITY_KIND.ToString() && (bool)abilityData.prefab)
+			if (abilityData.name == B.ABILITY_KIND.ToString() && abilityData.prefab)
 			{
 				GameObject instance = UnityEngine.Object.Instantiate(abilityData.prefab, base.transform);
 				// The instance starts hidden; ability_bike_link.show activates it.

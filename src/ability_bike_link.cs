@@ -38,7 +38,7 @@ public class ability_bike_link : MonoBehaviour
 
 	public void OnDisable()
 	{
-		if ((bool)BIKE)
+		if (BIKE)
 		{
 			// Clearing the phase on disable means whatever reads ABILITY_PHASE sees the ability as
 			// ended, however it stopped.

@@ -50,7 +50,7 @@ public class ablt_cannon : MonoBehaviour
 
 	private void OnEnable()
 	{
-		if ((bool)ABL && (bool)ABL.BIKE)
+		if (ABL && ABL.BIKE)
 		{
 			base.transform.position = ABL.BIKE.transform.position;
 			Zmove = 0f;
@@ -63,7 +63,7 @@ public class ablt_cannon : MonoBehaviour
 
 	private void Update()
 	{
-		if ((bool)ABL && (bool)ABL.BIKE)
+		if (ABL && ABL.BIKE)
 		{
 			foreach (Transform item in vint)
 			{

@@ -43,7 +43,7 @@ public class ablt_copter : MonoBehaviour
 
 	private void OnEnable()
 	{
-		if ((bool)ABL && (bool)ABL.BIKE)
+		if (ABL && ABL.BIKE)
 		{
 			base.transform.position = ABL.BIKE.transform.position;
 			Zmove = 0f;
@@ -54,7 +54,7 @@ public class ablt_copter : MonoBehaviour
 
 	private void Update()
 	{
-		if ((bool)ABL && (bool)ABL.BIKE)
+		if (ABL && ABL.BIKE)
 		{
 			foreach (Transform item in vint)
 			{

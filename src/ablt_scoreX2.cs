@@ -14,7 +14,7 @@ public class ablt_scoreX2 : MonoBehaviour
 
 	private void Update()
 	{
-		if ((bool)ABL && (bool)ABL.BIKE)
+		if (ABL && ABL.BIKE)
 		{
 			float scale = 1f + Mathf.Sin(Time.time * 10f) * 0.1f;
 			root.localScale = new Vector3(scale, scale, scale);

@@ -116,7 +116,7 @@ public class bike : MonoBehaviour {
 
 		transform.localScale = new Vector3(1f, 1f, 1f) * scale;
 
-		GameObject _emoji = (GameObject)Instantiate(G.MAP.OBJS.EMOJI, new Vector3(), Quaternion.identity);
+		GameObject _emoji = Instantiate(G.MAP.OBJS.EMOJI, new Vector3(), Quaternion.identity);
 		EMO = _emoji.GetComponent<emoji>();
 		EMO.BIKER = this;
 		EMO.BIKERT = RBbiker.transform;

@@ -37,7 +37,7 @@ public class i2t_client : MonoBehaviour {
 		// character is drawn.
 		TextGenerator CACHE_TEXT_GENERATOR = new TextGenerator(text.Length);
 		Vector2 text_size = source_text.gameObject.GetComponent<RectTransform>().rect.size;
-		CACHE_TEXT_GENERATOR.Populate(text as string, source_text.GetGenerationSettings(text_size));
+		CACHE_TEXT_GENERATOR.Populate(text, source_text.GetGenerationSettings(text_size));
 
 		// Cached icons are hidden and their characters re-listed. Each use blanks its slot, so
 		// every cached icon serves one character at most.
@@ -77,16 +77,16 @@ public class i2t_client : MonoBehaviour {
 						bool depending;
 						float multiplay;
 						if (use_cache) {
-							RT = cache_ICO[index].prefab.GetComponent<RectTransform>() as RectTransform;
-							depending = (bool) cache_ICO[index].font_size_depends;
-							multiplay = (float) cache_ICO[index].font_size_multiplay;
+							RT = cache_ICO[index].prefab.GetComponent<RectTransform>();
+							depending = cache_ICO[index].font_size_depends;
+							multiplay = cache_ICO[index].font_size_multiplay;
 							cache_index[index] = string.Empty;
 							cache_ICO[index].prefab.active = true;
 							if (cache_ICO[index].hide_latter) {to_hide.Add(i);}
 						} else {
-							RT = ((GameObject) Instantiate(i2t_prefs.S.GROUP[GROUP].ICO[index].prefab, transform)).GetComponent<RectTransform>() as RectTransform;
-							depending = (bool) i2t_prefs.S.GROUP[GROUP].ICO[index].font_size_depends;
-							multiplay = (float) i2t_prefs.S.GROUP[GROUP].ICO[index].font_size_multiplay;
+							RT = Instantiate(i2t_prefs.S.GROUP[GROUP].ICO[index].prefab, transform).GetComponent<RectTransform>();
+							depending = i2t_prefs.S.GROUP[GROUP].ICO[index].font_size_depends;
+							multiplay = i2t_prefs.S.GROUP[GROUP].ICO[index].font_size_multiplay;
 							if (i2t_prefs.S.GROUP[GROUP].ICO[index].hide_latter) {to_hide.Add(i);}
 						}
 

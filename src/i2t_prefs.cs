@@ -39,8 +39,7 @@ public class i2t_prefs : MonoBehaviour {
 		// index mirrors ICO order, so a position in index is also a position in ICO. Entries added
 		// to ICO after Awake are not listed.
 		foreach (_ico_group I in GROUP) foreach (_ico i in I.ICO) {
-			string target_char = (string) i.target_char;
-			I.index.Add(target_char);
+			I.index.Add(i.target_char);
 		}
 	}
 

@@ -132,7 +132,7 @@ public void set_lang_N(int N){
 
 }
 
-public void set_lang(){if (all.Length>0) text = all[selected_lang].text.Split("\n".ToCharArray()) as string[];}
+public void set_lang(){if (all.Length>0) text = all[selected_lang].text.Split("\n".ToCharArray());}
 
 /// <summary>
 /// Cycles through languages, going back to 0 after the last.

@@ -523,21 +523,21 @@ public class map : MonoBehaviour {
 	}
 	void load_ways(){
 		for(int i=0;i<40;i++){
-			GameObject clone=Instantiate(WAY.prefab,new Vector3(0,0,0),Quaternion.identity) as GameObject;
+			GameObject clone=Instantiate(WAY.prefab,new Vector3(0,0,0),Quaternion.identity);
 			WAY.all.Add(clone.transform);
 			clone.transform.parent=WAY.root;
 		}
 	}
 	void load_objects(){
 		for(int i=0;i<OBJS.oils.max;i++){
-			GameObject clone=Instantiate(OBJS.oil_prefab,new Vector3(0,0,0),Quaternion.identity) as GameObject;
+			GameObject clone=Instantiate(OBJS.oil_prefab,new Vector3(0,0,0),Quaternion.identity);
 			OBJS.oils.T.Add(clone.GetComponent<obj>());
 			clone.SetActive(false);
 			clone.transform.parent=transform;
 		}
 		for(int th=0;th<color_themes.Count;th++){
 			for(int dec=0;dec<color_themes[th].decors.max;dec++){
-				GameObject clone=Instantiate(color_themes[th].decor_prefab,new Vector3(0,0,0),Quaternion.identity) as GameObject;
+				GameObject clone=Instantiate(color_themes[th].decor_prefab,new Vector3(0,0,0),Quaternion.identity);
 				clone.name=color_themes[th].decor_prefab.name;
 				color_themes[th].decors.T.Add(clone.GetComponent<obj>());
 				clone.SetActive(false);
@@ -545,7 +545,7 @@ public class map : MonoBehaviour {
 			}
 		}
 		for(int i=0;i<20;i++){
-			GameObject clone=Instantiate(OBJS.skeleton_prefab,new Vector3(0,0,0),Quaternion.identity) as GameObject;
+			GameObject clone=Instantiate(OBJS.skeleton_prefab,new Vector3(0,0,0),Quaternion.identity);
 			OBJS.skeletons.Add(clone.transform);
 			clone.transform.parent=OBJS.root;
 			// Only every fifth skeleton keeps its flag.

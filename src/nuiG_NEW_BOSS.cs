@@ -25,7 +25,7 @@ public class nuiG_NEW_BOSS : MonoBehaviour
 		}
 
 		// new character
-		GameObject npc = (GameObject)Instantiate(CHAR.GO, ROOT);
+		GameObject npc = Instantiate(CHAR.GO, ROOT);
 		// The preview is a display copy: reset to the root origin at the prefab's own scale, with
 		// its bike logic turned off.
 		npc.transform.localScale = new Vector3(1, 1, 1) * npc.GetComponent<bike>().scale;

@@ -73,7 +73,7 @@ public class nuiG_PVP_WINNER : MonoBehaviour
 						if (ch.name == G.PL.players[i].name)
 						{
 							// new character
-							GameObject npc = (GameObject)Instantiate(ch.GO, pl_ROOT[i]);
+							GameObject npc = Instantiate(ch.GO, pl_ROOT[i]);
 							npc.transform.localScale = new Vector3(1, 1, 1) * npc.GetComponent<bike>().scale;
 							npc.transform.localEulerAngles = new Vector3();
 							npc.transform.localPosition = new Vector3();

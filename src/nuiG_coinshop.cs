@@ -47,7 +47,7 @@ public class nuiG_coinshop : MonoBehaviour
 		
 		for (int ii = 0; ii < G.GAME.COINSHOP.Count; ii++)
 		{
-			GameObject go = (GameObject)Instantiate(G.NUI.NUIcoinshop_item, new Vector3(), Quaternion.identity);
+			GameObject go = Instantiate(G.NUI.NUIcoinshop_item, new Vector3(), Quaternion.identity);
 			nuiH_coinshop_item_manager mdemo = go.GetComponent<nuiH_coinshop_item_manager>();
 			mdemo.color_Xoffset = color_Xoffset;
 			mdemo.main_root = root;

@@ -48,7 +48,7 @@ public class nuiG_extra_life : MonoBehaviour
                 if (Mathf.RoundToInt(timer) != oldT)
                 {
                     G.GAME.play_sound_speed("extralife_offer",0.9f + ((5 - timer) * 0.05f));
-                    oldT = (int)Mathf.RoundToInt(timer);
+                    oldT = Mathf.RoundToInt(timer);
                 }
             }
             TIMERtxt.text = Mathf.RoundToInt(Mathf.Clamp(timer, 0, 100)).ToString();

@@ -75,7 +75,7 @@ public class nuiG_photos : MonoBehaviour {
 			SSHOT.cam.transform.eulerAngles = G.cam.eulerAngles - new Vector3(UnityEngine.Random.Range(0, 40), UnityEngine.Random.Range(40, 40), 0f);
 			SSHOT.cam.transform.position = G.PL.players[i].transform.position + new Vector3(0f, 0.75f, 0f);
 			pano2pos(SSHOT.cam.transform.position.x);
-			SSHOT.cam.transform.Translate(Vector3.forward * (float)-UnityEngine.Random.Range(5, 16));
+			SSHOT.cam.transform.Translate(Vector3.forward * -UnityEngine.Random.Range(5, 16));
 			do_shot = true;
 			// Players more than 6 units off the track centre in z are not photographed.
 			if (Mathf.Abs(G.PL.players[i].transform.position.z) > 6f) {
@@ -95,7 +95,7 @@ public class nuiG_photos : MonoBehaviour {
 				SSHOT.cam.transform.LookAt(G.PL.players[0].transform.position + new Vector3(0f, UnityEngine.Random.Range(0f, 0.5f), 0f));
 			}
 			pano2pos((G.PL.players[0].transform.position.x + G.MAP.OBJS.SOLO_BOSS.transform.position.x) * 0.5f);
-			SSHOT.cam.transform.Translate(Vector3.forward * (float) -UnityEngine.Random.Range(3.0f, 5f));
+			SSHOT.cam.transform.Translate(Vector3.forward * -UnityEngine.Random.Range(3.0f, 5f));
 			float sign = UnityEngine.Random.Range(0, 2) * 2 - 1;
 			SSHOT.cam.transform.Translate(Vector3.left * -0.75f * sign);
 			SSHOT.cam.transform.eulerAngles -= new Vector3(0, 10, 0) * sign;
@@ -111,7 +111,7 @@ public class nuiG_photos : MonoBehaviour {
 				SSHOT.cam.transform.LookAt(G.PL.players[0].transform.position + new Vector3(0f, UnityEngine.Random.Range(0f, 0.5f), 0f));
 			}
 			pano2pos((G.PL.players[0].transform.position.x + G.PL.players[1].transform.position.x) * 0.5f);
-			SSHOT.cam.transform.Translate(Vector3.forward * (float) -UnityEngine.Random.Range(3.0f, 5f));
+			SSHOT.cam.transform.Translate(Vector3.forward * -UnityEngine.Random.Range(3.0f, 5f));
 			float sign = UnityEngine.Random.Range(0, 2) * 2 - 1;
 			SSHOT.cam.transform.Translate(Vector3.left * -0.75f * sign);
 			SSHOT.cam.transform.eulerAngles -= new Vector3(0, 10, 0) * sign;
@@ -219,7 +219,7 @@ public class nuiG_photos : MonoBehaviour {
 	public void update_falling() {
 		foreach (var p in PHOTOS) {
 			// Photo k appears once phase passes 0.33·k, so three photos appear one after another.
-			float local_phase = Mathf.Clamp01((phase - (float)PHOTOS.IndexOf(p) * 0.33f) * 3f);
+			float local_phase = Mathf.Clamp01((phase - PHOTOS.IndexOf(p) * 0.33f) * 3f);
 			
 			p.root.active = (local_phase != 0f);
 			

@@ -149,7 +149,7 @@ public class nuiG_shop : MonoBehaviour {
 		}
 		
 		for (int i=0; i<CHARS.Count; i++) {
-			GameObject ITEM = GameObject.Instantiate(G.NUI.SHOPS.NUIprefab, new Vector3(0,0,0), Quaternion.identity) as GameObject;
+			GameObject ITEM = GameObject.Instantiate(G.NUI.SHOPS.NUIprefab, new Vector3(0,0,0), Quaternion.identity);
 			nuiH_shop_item_manager NSIM = ITEM.GetComponent<nuiH_shop_item_manager>();
 			if (INFO_MODEL_flip) {
 				NSIM.INFO_MODEL_flip();

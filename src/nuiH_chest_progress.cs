@@ -46,7 +46,7 @@ public class nuiH_chest_progress : MonoBehaviour
         // Simple mode shows the current score statically and stops Update from animating it.
         if (simple && G.PL && G.decod(G.PL.chest_score_need) > 0)
         {
-            _val = (float)G.decod(G.PL.chest_score) / (float)G.decod(G.PL.chest_score_need);
+            _val = (float)G.decod(G.PL.chest_score) / G.decod(G.PL.chest_score_need);
             progress_bar.localScale = new Vector3(_val, 1, 1);
             TXT.text = G.decod(G.PL.chest_score).ToString() + "/" + G.decod(G.PL.chest_score_need).ToString();
             update_enable = false;
@@ -75,7 +75,7 @@ public class nuiH_chest_progress : MonoBehaviour
 
             if (!NUIpart) transform.localPosition = new Vector3(0, 0, 0);
             // The bar starts from the old score and Update animates it toward the new one.
-            _val = (float)G.decod(G.PL.chest_score_old) / (float)G.decod(G.PL.chest_score_need);
+            _val = (float)G.decod(G.PL.chest_score_old) / G.decod(G.PL.chest_score_need);
             old_cursc = G.decod(G.PL.chest_score_old);
             progress_bar.localScale = new Vector3(_val, 1, 1);
             TXT.text = G.decod(G.PL.chest_score_old).ToString() + "/" + G.decod(G.PL.chest_score_need).ToString();
@@ -125,9 +125,9 @@ public class nuiH_chest_progress : MonoBehaviour
 
 	                // Displayed score interpolates over about half a second; e.g. old 40, new 60,
 	                // phase 0.5 shows 50.
-	                int _cursc = Mathf.RoundToInt(Mathf.Lerp((float) G.decod(G.PL.chest_score_old),
-	                    (float) G.decod(G.PL.chest_score), phase));
-	                float _val = (float) _cursc/(float) G.decod(G.PL.chest_score_need);
+	                int _cursc = Mathf.RoundToInt(Mathf.Lerp(G.decod(G.PL.chest_score_old),
+	                    G.decod(G.PL.chest_score), phase));
+	                float _val = (float) _cursc/G.decod(G.PL.chest_score_need);
 
 	                oldACL -= Time.unscaledDeltaTime;
 	                if (old_cursc != _cursc)

@@ -135,7 +135,7 @@ public class nuiH_shop_item_manager : MonoBehaviour {
 			// Instantiate or it would be rebuilt every call.
 			if (SHOP.CHARS[INFO.char_group].CHARS[INFO.char_suit].GO.name != character.gameObject.name) {
 				Destroy(character.gameObject);
-				character = ((GameObject) Instantiate(SHOP.CHARS[INFO.char_group].CHARS[INFO.char_suit].GO)).transform;
+				character = Instantiate(SHOP.CHARS[INFO.char_group].CHARS[INFO.char_suit].GO).transform;
 				character.name = SHOP.CHARS[INFO.char_group].CHARS[INFO.char_suit].GO.name;
 				character.parent = turn_table;
 				character.localScale = Vector3.one * character.GetComponent<bike>().scale;
@@ -146,7 +146,7 @@ public class nuiH_shop_item_manager : MonoBehaviour {
 			}
 			mark_bike(character.GetComponent<bike>() , SHOP.CHARS[INFO.char_group].CHARS[INFO.char_suit].opened);
 		} else {
-			character = ((GameObject) Instantiate(SHOP.CHARS[INFO.char_group].CHARS[INFO.char_suit].GO)).transform;
+			character = Instantiate(SHOP.CHARS[INFO.char_group].CHARS[INFO.char_suit].GO).transform;
 			character.parent = turn_table;
 			character.localScale = Vector3.one * character.GetComponent<bike>().scale;
 			character.localEulerAngles = Vector3.zero;

@@ -81,7 +81,7 @@ public class obj : MonoBehaviour
         {
             // Off-track objects go a random 3 to set_border units to either side in z.
             transform.position = TADD.position +
-                new Vector3(0,0,1) * (float)(Random.Range(0, 2) * 2 - 1) * (float)Random.Range(3, Mathf.RoundToInt(G.MAP.LAVA.set_border)+1);
+                new Vector3(0,0,1) * (Random.Range(0, 2) * 2 - 1) * Random.Range(3, Mathf.RoundToInt(G.MAP.LAVA.set_border)+1);
         }
         if (ground_color)
         {

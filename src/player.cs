@@ -357,7 +357,7 @@ public class player : MonoBehaviour {
 
 
 		if (megabomb) {
-			range *= (float)(G.PL.megabomb_range);
+			range *= G.PL.megabomb_range;
 		}
 		
 
