@@ -403,7 +403,7 @@ public class G : MonoBehaviour
 	{
 		int char_is_group = 0;
 		bool boss = false;
-		int HP = 0;
+		int ability_lvl = 0;
 		bool found = false;
 		for(int c = 0; c < GAME.CHARS.Count && !found; c++)
 		for(int cc = 0; cc < GAME.CHARS[c].CHARS.Count; cc++)
@@ -427,7 +427,7 @@ public class G : MonoBehaviour
 			for(int c = 0; c < GAME.CHARS_BOSS[char_is_group].CHARS.Count; c++)
 			{
 				if(GAME.CHARS_BOSS[char_is_group].CHARS[c].opened)
-				HP++;
+				ability_lvl++;
 			}
 		}
 		else
@@ -435,7 +435,7 @@ public class G : MonoBehaviour
 			for(int c = 0; c < GAME.CHARS[char_is_group].CHARS.Count; c++)
 			{
 				if(GAME.CHARS[char_is_group].CHARS[c].opened)
-				HP++;
+				ability_lvl++;
 			}
 		}
 
@@ -450,7 +450,7 @@ public class G : MonoBehaviour
 				bi.player = PL.players.IndexOf(bi);
 				if(boss)bi.ABILITY_KIND = GAME.CHARS_BOSS[char_is_group].ABILITY;
 				else bi.ABILITY_KIND = GAME.CHARS[char_is_group].ABILITY;
-				bi.ABILITY_LVL = HP;
+				bi.ABILITY_LVL = ability_lvl;
 				ABLT.load_ability(bi);
 				break;
 			}

@@ -7,7 +7,7 @@ public class ablt_cannon : MonoBehaviour
 
 	private Transform root;
 
-	private Transform root2;
+	private Transform head;
 
 	public List<Transform> vint = new List<Transform>();
 
@@ -35,7 +35,7 @@ public class ablt_cannon : MonoBehaviour
 	{
 		ABL = GetComponent<ability_bike_link>();
 		root = base.transform.GetChild(0);
-		root2 = base.transform.GetChild(0).GetChild(0);
+		head = base.transform.GetChild(0).GetChild(0);
 	}
 
 	private void OnDisable()
@@ -57,7 +57,7 @@ public class ablt_cannon : MonoBehaviour
 			Xeuler = 0f;
 			Z_ANG = 0f;
 			bullet.gameObject.active = false;
-			root2.localEulerAngles = new Vector3(0f, Z_ANG, 0f);
+			head.localEulerAngles = new Vector3(0f, Z_ANG, 0f);
 		}
 	}
 
@@ -91,7 +91,7 @@ public class ablt_cannon : MonoBehaviour
 			// The head swings 500 degrees per second toward 0 or -180 depending on side; it fires
 			// only once it is within a degree of either end.
 			Z_ANG = Mathf.Clamp(Z_ANG - Mathf.Sign(sideOffset) * Time.deltaTime * 500f, -180f, 0f);
-			root2.localEulerAngles = new Vector3(0f, Z_ANG, 0f);
+			head.localEulerAngles = new Vector3(0f, Z_ANG, 0f);
 			if (!bullet.gameObject.active && ABL.show_phase >= 1f && (Z_ANG < -179f || Z_ANG > -1f))
 			{
 				b_pos = base.transform.position + new Vector3(0.5f * Mathf.Clamp01(0f - sideOffset), 0f, 0f);

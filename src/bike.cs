@@ -199,23 +199,23 @@ public class bike : MonoBehaviour {
 				}
 			}
 
-            float z = angle;
+            float target_angle = angle;
             Vector3 azim = G.MAP.get_way_zad(transform.position.x + 3.5f);
             // Only near the path centre, looked up 3.5 units ahead: if the bike is heading away
             // from it, the target angle flips toward it.
             if (azim.z < 5f)
             {
                 if (azim.x < transform.position.z && angle < 0f)
-                    z = 45f;
+                    target_angle = 45f;
                 if (azim.x > transform.position.z && angle > 0f)
-                    z = -45f;
+                    target_angle = -45f;
             }
 
 			// While aiming, the bot wants the opposite angle and keeps avoiding obstacles for 3
 			// more seconds afterwards.
 			if (aim_drift)
             {
-				z = -angle;
+				target_angle = -angle;
 				bot_after_aim_drift = 3f;
             }
 
@@ -245,16 +245,16 @@ public class bike : MonoBehaviour {
 				if (RZ_dist < 500f && LZ_dist < 500f)
 				{
 					if (RZ_dist < LZ_dist)
-						z = -45f;
+						target_angle = -45f;
 					else
-						z = 45f;
+						target_angle = 45f;
 				}
                 else
                 {
                     if (RZ_dist < 500f)
-                        z = -45f;
+                        target_angle = -45f;
                     if (LZ_dist < 500f)
-                        z = 45f;
+                        target_angle = 45f;
                 }
             }
 
@@ -262,12 +262,12 @@ public class bike : MonoBehaviour {
             // other choice.
             if (Mathf.Abs(transform.position.z) > G.MAP.LAVA.border - 1.5f)
             {
-                z = Mathf.Sign(transform.position.z) * 45f;
+                target_angle = Mathf.Sign(transform.position.z) * 45f;
             }
 
             // The bot only has a two-state steer, so any real difference from the target flips the
             // angle.
-            if (Mathf.Abs(z - angle) > 5f)
+            if (Mathf.Abs(target_angle - angle) > 5f)
                 switch_angle();
         }
 	}

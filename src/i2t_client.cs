@@ -43,9 +43,9 @@ public class i2t_client : MonoBehaviour {
 		// every cached icon serves one character at most.
 		if (cache_ICO.Count > 0) {
 			cache_index = new List<string>();
-			foreach (i2t_prefs._ico i in cache_ICO) {
-				cache_index.Add(i.target_char);
-				i.prefab.active = false;
+			foreach (i2t_prefs._ico ico in cache_ICO) {
+				cache_index.Add(ico.target_char);
+				ico.prefab.active = false;
 			}
 		}
 

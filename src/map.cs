@@ -816,10 +816,10 @@ public class map : MonoBehaviour {
 		// A fresh map starts with no pending theme change, so both ground colours are the current
 		// theme.
 		next_color_theme=prew_color_theme;
-		for(int item=0;item<G.MAP.GROUND.Count;item++){
-			GROUND[item].position=new Vector3(item*-20,0,0);
-			GROUNDmr[item].SetColor("_Color1",color_themes[prew_color_theme].ground);
-			GROUNDmr[item].SetColor("_Color2",color_themes[prew_color_theme].ground);
+		for(int i=0;i<G.MAP.GROUND.Count;i++){
+			GROUND[i].position=new Vector3(i*-20,0,0);
+			GROUNDmr[i].SetColor("_Color1",color_themes[prew_color_theme].ground);
+			GROUNDmr[i].SetColor("_Color2",color_themes[prew_color_theme].ground);
 		}
 
 		GROUNDmr_FB.SetColor("_Color2",color_themes[prew_color_theme].ground);
@@ -867,9 +867,9 @@ public class map : MonoBehaviour {
 	/// </summary>
 	public string next_build_map_queue_name(){
 		if(cur_build_map_queue.queue.Count>0){
-			int a=build_map_queue_state+1;
-			if(a>=cur_build_map_queue.queue.Count){a=0;}
-			return cur_build_map_queue.queue[a];
+			int next_state=build_map_queue_state+1;
+			if(next_state>=cur_build_map_queue.queue.Count){next_state=0;}
+			return cur_build_map_queue.queue[next_state];
 		}else{
 			return string.Empty;
 		}
@@ -926,12 +926,12 @@ public class map : MonoBehaviour {
     public Vector3 get_way_zad(float X){
     	Vector3 V=new Vector3(0,0,100);
     	float dist=100;
-    	float tmp=100;
+    	float item_dist=100;
     	
     	foreach(var item in WAY.all){
-			tmp=Mathf.Abs(item.position.x-X);
-			if(tmp<dist){
-				dist=tmp;
+			item_dist=Mathf.Abs(item.position.x-X);
+			if(item_dist<dist){
+				dist=item_dist;
 				V=new Vector3(item.position.z,item.eulerAngles.y,dist);
 			}
 		}
@@ -942,12 +942,12 @@ public class map : MonoBehaviour {
     /// </summary>
     public Transform get_way_T_restart(float X){
     	float dist=5;
-    	float tmp=100;
+    	float item_dist=100;
     	Transform retT=null;
     	foreach(var item in WAY.all){
-			tmp=Mathf.Abs(item.position.x-X);
-			if(tmp<dist){
-				dist=tmp;
+			item_dist=Mathf.Abs(item.position.x-X);
+			if(item_dist<dist){
+				dist=item_dist;
 				retT=item;
 			}
 		}

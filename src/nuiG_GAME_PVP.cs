@@ -106,14 +106,14 @@ public class nuiG_GAME_PVP : MonoBehaviour
 					// Player 2's name is looked up with any "_1" suffix removed; for a bot whose
 					// name has no "_1", the localized first underscore-separated part is put in
 					// front of it.
-					string bot_name = G.LOC.find_string_in_lang(G.PL.players [1].name.Replace ("_1", string.Empty), 0);
+					string player2_name = G.LOC.find_string_in_lang(G.PL.players [1].name.Replace ("_1", string.Empty), 0);
 					if (G.PL.players [1].BOT && G.PL.players [1].name == G.PL.players [1].name.Replace ("_1", string.Empty))
 					{
-						bot_name = G.LOC.find_string_in_lang (G.PL.players [1].name.Split('_')[0], 0) + "(" + bot_name + ")";
+						player2_name = G.LOC.find_string_in_lang (G.PL.players [1].name.Split('_')[0], 0) + "(" + player2_name + ")";
 					}
 					G.DEV2DEV.duel_start (
 						G.LOC.find_string_in_lang(G.PL.players [0].name.Replace ("_1", string.Empty), 0),
-						bot_name,
+						player2_name,
 						winner_info
 					);
 

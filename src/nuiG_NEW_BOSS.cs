@@ -14,9 +14,9 @@ public class nuiG_NEW_BOSS : MonoBehaviour
 		G.GAME.play_sound ("fin_progressor");
 
 		// Clears the previous preview so only one character stands on the root.
-		foreach (Transform root in ROOT)
+		foreach (Transform child in ROOT)
 		{
-			Destroy (root.gameObject);
+			Destroy (child.gameObject);
 		}
 
 		if (name)

@@ -21,8 +21,8 @@ public class nuiG_PVP_WINNER : MonoBehaviour
 	private float end_delay = 0;
 
 	private int winner = -1;
-	private float SC = 0;
-	private float oldACL = 0;
+	private float pitch_rise = 0;
+	private float tick_cooldown = 0;
 
 	private void OnEnable()
 	{
@@ -30,8 +30,8 @@ public class nuiG_PVP_WINNER : MonoBehaviour
 		// group leaves its state alone.
 		if (G.NUI && G.NUI.cur_group == "PVP_WINNER")
 		{
-			SC = 0;
-			oldACL = 0;
+			pitch_rise = 0;
+			tick_cooldown = 0;
 			G.NUI.hide_in_menu_ps();
 
 			next_btn.active = false;
@@ -110,11 +110,11 @@ public class nuiG_PVP_WINNER : MonoBehaviour
 			if ((start_delay == 1) && (end_delay == 0) && G.PL)
 			{
 				// SCORE ANIM
-				bool zero_score = true;
+				bool counting_done = true;
 
 				for (int i = 0; i < 2; i++)
 				{
-					// Counts up by 10 each frame and clamps to the real score; zero_score stays
+					// Counts up by 10 each frame and clamps to the real score; counting_done stays
 					// true only when both counters have reached their targets.
 					scores_int[i] = scores_int[i] + 10;
 					if (scores_int[i] > G.decod (G.PL.players[i].score))
@@ -122,12 +122,12 @@ public class nuiG_PVP_WINNER : MonoBehaviour
 						scores_int[i] = G.decod (G.PL.players[i].score);
 					} else
 					{
-						zero_score = false;
+						counting_done = false;
 					}
 					scores_txt[i].text = scores_int[i].ToString();
 				}
 
-				if (zero_score)
+				if (counting_done)
 				{
 					// With equal scores, winner stays -1 and no button is pressed.
 					if (scores_int[0] > scores_int[1])
@@ -146,18 +146,18 @@ public class nuiG_PVP_WINNER : MonoBehaviour
 
 				} else
 				{
-					SC = SC + Time.unscaledDeltaTime;
-					if (SC > 1.5f)
+					pitch_rise = pitch_rise + Time.unscaledDeltaTime;
+					if (pitch_rise > 1.5f)
 					{
-						SC = 1.5f;
+						pitch_rise = 1.5f;
 					}
-					oldACL = oldACL - Time.unscaledDeltaTime;
-					if (oldACL < 0)
+					tick_cooldown = tick_cooldown - Time.unscaledDeltaTime;
+					if (tick_cooldown < 0)
 					{
 						// The tick sound repeats every 0.05 s, with its pitch rising from 0.65 to
-						// 2.15 as SC caps at 1.5.
-						G.GAME.play_sound_speed("progressor", 0.65f + SC);
-						oldACL = 0.05f;
+						// 2.15 as pitch_rise caps at 1.5.
+						G.GAME.play_sound_speed("progressor", 0.65f + pitch_rise);
+						tick_cooldown = 0.05f;
 					}
 				}
 			}
@@ -192,21 +192,21 @@ public class nuiG_PVP_WINNER : MonoBehaviour
 					{
 						if (winner > -1)
 						{
-							float AS = 1.2f;
+							float target_scale = 1.2f;
 							// The winner moves toward the centre and grows to 1.2; the loser moves
 							// out to x=±550 and shrinks to 0.7. Lerp by dt*10 eases each frame.
 							pl_T[winner].transform.localPosition = Vector3.Lerp(pl_T[winner].transform.localPosition, new Vector3(10 * Mathf.Sign(pl_T[winner].transform.localPosition.x), -20, 0), Time.unscaledDeltaTime * 10);
-							pl_T[winner].transform.localScale = Vector3.Lerp(pl_T[winner].transform.localScale, new Vector3(AS * Mathf.Sign(pl_T[winner].transform.localScale.x), AS, AS), Time.unscaledDeltaTime * 10);
+							pl_T[winner].transform.localScale = Vector3.Lerp(pl_T[winner].transform.localScale, new Vector3(target_scale * Mathf.Sign(pl_T[winner].transform.localScale.x), target_scale, target_scale), Time.unscaledDeltaTime * 10);
 
-							int k = winner + 1;
-							if (k > 1)
+							int loser = winner + 1;
+							if (loser > 1)
 							{
-								k = 0;
+								loser = 0;
 							}
-							AS = 0.7f;
+							target_scale = 0.7f;
 
-							pl_T[k].transform.localPosition = Vector3.Lerp(pl_T[k].transform.localPosition, new Vector3(550 * Mathf.Sign(pl_T[k].transform.localPosition.x), -20, 0), Time.unscaledDeltaTime * 10);
-							pl_T[k].transform.localScale = Vector3.Lerp(pl_T[k].transform.localScale, new Vector3(AS * Mathf.Sign(pl_T[k].transform.localScale.x), AS, AS), Time.unscaledDeltaTime * 10);
+							pl_T[loser].transform.localPosition = Vector3.Lerp(pl_T[loser].transform.localPosition, new Vector3(550 * Mathf.Sign(pl_T[loser].transform.localPosition.x), -20, 0), Time.unscaledDeltaTime * 10);
+							pl_T[loser].transform.localScale = Vector3.Lerp(pl_T[loser].transform.localScale, new Vector3(target_scale * Mathf.Sign(pl_T[loser].transform.localScale.x), target_scale, target_scale), Time.unscaledDeltaTime * 10);
 						}
 						else
 						{

@@ -19,20 +19,20 @@ public class nuiG_PVP_select_player : MonoBehaviour
 	public nuiG_shop LEFT_LINE;
 	public List<bool> player_ready = new List<bool>();
 
-	public void select_line(int R)
+	public void select_line(int line)
 	{
 		// Opening a line resets its carousel to the first character and the first suit of each
 		// character.
-		nuiG_shop r = RIGHT.lines[R].GetComponent<nuiG_shop>();
-		r.cur = 0;
-		for (int J = 0; J < r.CHARS.Count; J++)
+		nuiG_shop shop = RIGHT.lines[line].GetComponent<nuiG_shop>();
+		shop.cur = 0;
+		for (int j = 0; j < shop.CHARS.Count; j++)
 		{
-			r.NSIMS[J].select_suit(0);
+			shop.NSIMS[j].select_suit(0);
 		}
-		RIGHT.lines[R].active = true;
-		foreach (GameObject z in RIGHT.btns)
+		RIGHT.lines[line].active = true;
+		foreach (GameObject btn in RIGHT.btns)
 		{
-			z.active = false;
+			btn.active = false;
 		}
 		ico_home.active = false;
 		ico_back.active = true;
@@ -50,14 +50,14 @@ public class nuiG_PVP_select_player : MonoBehaviour
 		if (!RIGHT.btns[0].gameObject.active)
 		{
 			G.PL.cur_players[1] = string.Empty;
-			foreach (GameObject bb in RIGHT.btns)
+			foreach (GameObject btn in RIGHT.btns)
 			{
-				bb.active = true;
+				btn.active = true;
 			}
-			foreach (GameObject cc in RIGHT.lines)
+			foreach (GameObject line in RIGHT.lines)
 			{
-				cc.active = false;
-				cc.GetComponent<nuiG_shop>().update_NSIMS();
+				line.active = false;
+				line.GetComponent<nuiG_shop>().update_NSIMS();
 			}
 			ico_home.active = true;
 			ico_back.active = false;
@@ -78,9 +78,9 @@ public class nuiG_PVP_select_player : MonoBehaviour
 		{
 			G.MAP.exit_map();
 			G.PL.reset_GAME();
-			foreach (bike I in G.PL.players)
+			foreach (bike player in G.PL.players)
 			{
-				Destroy(I.gameObject);
+				Destroy(player.gameObject);
 			}
 			G.PL.players = new List<bike>();
 		}

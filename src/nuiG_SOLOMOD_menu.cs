@@ -78,9 +78,9 @@ public class nuiG_SOLOMOD_menu : MonoBehaviour
 		{
 			G.MAP.exit_map();
 			G.PL.reset_GAME();
-			foreach (bike I in G.PL.players)
+			foreach (bike player in G.PL.players)
 			{
-				Destroy(I.gameObject);
+				Destroy(player.gameObject);
 			}
 			G.PL.players = new List<bike>();
 		}

@@ -48,17 +48,17 @@ public class nuiG_coinshop : MonoBehaviour
 		for (int ii = 0; ii < G.GAME.COINSHOP.Count; ii++)
 		{
 			GameObject go = Instantiate(G.NUI.NUIcoinshop_item, new Vector3(), Quaternion.identity);
-			nuiH_coinshop_item_manager mdemo = go.GetComponent<nuiH_coinshop_item_manager>();
-			mdemo.color_Xoffset = color_Xoffset;
-			mdemo.main_root = root;
-			mdemo.TARGET_CS = G.GAME.COINSHOP[ii];
-			mdemo.start_this();
+			nuiH_coinshop_item_manager item_manager = go.GetComponent<nuiH_coinshop_item_manager>();
+			item_manager.color_Xoffset = color_Xoffset;
+			item_manager.main_root = root;
+			item_manager.TARGET_CS = G.GAME.COINSHOP[ii];
+			item_manager.start_this();
 
 			go.transform.parent = root;
 			go.transform.localEulerAngles = new Vector3();
 			go.transform.localPosition = (offset * I) - start_pos;
 			go.transform.localScale = new Vector3(1, 1, 1);
-			mdemo.IAP_name = G.GAME.COINSHOP[ii].name;
+			item_manager.IAP_name = G.GAME.COINSHOP[ii].name;
 
 			I = I + 1;
 		}

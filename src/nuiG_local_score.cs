@@ -134,14 +134,14 @@ public class nuiG_local_score : MonoBehaviour {
 	
 	private void update_ranks_txt() {
 		// Labels count down from 10, so the list assumes ten ranks in ascending need_score order.
-		int score = 10;
+		int place = 10;
 		foreach (_rank RR in RANKS) {
 			List<string> rank_txtGS_STR = new List<string>();
-			rank_txtGS_STR.Add("$"+score.ToString()+". ");
+			rank_txtGS_STR.Add("$"+place.ToString()+". ");
 			rank_txtGS_STR.Add(RR.name);
 			RR.rank_txtGS.set_ID(rank_txtGS_STR);
 			RR.score_txt.text = "- "+RR.need_score;
-			score--;
+			place--;
 		}
 	}
 	

@@ -26,13 +26,13 @@ public class nuiG_turning : MonoBehaviour {
 	
 	// Update is called once per frame
 	private void Update () {
-		float ZERO = turn_after - G.camT.position.x;
+		float dist_to_turn = turn_after - G.camT.position.x;
 		
 		
 		if (G.NUI.cur_group == "GAME_SOLO" || G.NUI.cur_group == "GAME_PVP") {
 			// The sign blinks in three distance bands before the turn; outside play it stays
 			// hidden.
-			if (ZERO > 1f && ZERO < 4f || ZERO > 7f && ZERO < 10f ||  ZERO > 13f) {
+			if (dist_to_turn > 1f && dist_to_turn < 4f || dist_to_turn > 7f && dist_to_turn < 10f ||  dist_to_turn > 13f) {
 				sign.gameObject.active = true;
 			} else {
 				sign.gameObject.active = false;
@@ -43,7 +43,7 @@ public class nuiG_turning : MonoBehaviour {
 		
 		// The camera turns once when it passes turn_after; clearing turn_after keeps it from
 		// turning again.
-		if (ZERO < 0f && turn_after > 0f) {
+		if (dist_to_turn < 0f && turn_after > 0f) {
 			G.PL.cam_ang += turn_to;
 			turn_after = 0f;
 			gameObject.active = false;

@@ -10,7 +10,7 @@ public class nuiH_button_anim : MonoBehaviour
     /// The resting scale is captured on the first press only, so later presses scale from it rather
     /// than from a mid-animation size.
     /// </summary>
-    bool get_scale = false;
+    bool scale_captured = false;
     public bool scale_press = true;
     public bool sound_click = true;
     
@@ -26,14 +26,14 @@ public class nuiH_button_anim : MonoBehaviour
     {
         phase = 0;
         // Restores the resting scale if the object was disabled mid-animation.
-        if (get_scale) set_scale();
+        if (scale_captured) set_scale();
     }
     public void press()
     {
         if (scale_press) phase = 1;
-        if (!get_scale)
+        if (!scale_captured)
         {
-            get_scale = true;
+            scale_captured = true;
             start_scale = transform.localScale;
         }
         if (sound_click) G.GAME.click_sound();

@@ -12,7 +12,7 @@ public class nuiH_chest_progress : MonoBehaviour
     [Header("if not simple")]
     public nui_part NUIpart;
     public Transform progress_prts_transform;
-    int old_cursc;
+    int old_shown_score;
 
     public Animator ANIM;
     public GameObject PB;
@@ -23,7 +23,7 @@ public class nuiH_chest_progress : MonoBehaviour
     public GameObject PRIZE_coins;
     public GameObject PRIZE_key;
 
-    float oldACL;
+    float tick_cooldown;
 
     private bool update_enable = true;
 
@@ -76,7 +76,7 @@ public class nuiH_chest_progress : MonoBehaviour
             if (!NUIpart) transform.localPosition = new Vector3(0, 0, 0);
             // The bar starts from the old score and Update animates it toward the new one.
             _val = (float)G.decod(G.PL.chest_score_old) / G.decod(G.PL.chest_score_need);
-            old_cursc = G.decod(G.PL.chest_score_old);
+            old_shown_score = G.decod(G.PL.chest_score_old);
             progress_bar.localScale = new Vector3(_val, 1, 1);
             TXT.text = G.decod(G.PL.chest_score_old).ToString() + "/" + G.decod(G.PL.chest_score_need).ToString();
         }
@@ -125,27 +125,27 @@ public class nuiH_chest_progress : MonoBehaviour
 
 	                // Displayed score interpolates over about half a second; e.g. old 40, new 60,
 	                // phase 0.5 shows 50.
-	                int _cursc = Mathf.RoundToInt(Mathf.Lerp(G.decod(G.PL.chest_score_old),
+	                int shown_score = Mathf.RoundToInt(Mathf.Lerp(G.decod(G.PL.chest_score_old),
 	                    G.decod(G.PL.chest_score), phase));
-	                float _val = (float) _cursc/G.decod(G.PL.chest_score_need);
+	                float _val = (float) shown_score/G.decod(G.PL.chest_score_need);
 
-	                oldACL -= Time.unscaledDeltaTime;
-	                if (old_cursc != _cursc)
+	                tick_cooldown -= Time.unscaledDeltaTime;
+	                if (old_shown_score != shown_score)
 	                {
 	                    G.GAME.add_effect("progress_prts", progress_prts_transform.position, 2, 0.1f);
 	                    // Throttles the tick sound to one per 0.05 seconds, with pitch rising from
 	                    // 0.65 to 1.3 as the bar fills.
-	                    if (oldACL < 0)
+	                    if (tick_cooldown < 0)
 	                    {
 	                        float futurePitch = 0.65f + _val*0.65f;
 	                        G.GAME.play_sound_speed("progressor", futurePitch);
-	                        oldACL = 0.05f;
+	                        tick_cooldown = 0.05f;
 	                    }
 	                }
 
-	                old_cursc = _cursc;
+	                old_shown_score = shown_score;
 	                progress_bar.localScale = new Vector3(_val, 1, 1);
-	                TXT.text = _cursc.ToString() + "/" + G.decod(G.PL.chest_score_need).ToString();
+	                TXT.text = shown_score.ToString() + "/" + G.decod(G.PL.chest_score_need).ToString();
 	            }
 
 	            if (phase == 1 && G.PL.chest_score_need == G.PL.chest_score)

@@ -386,11 +386,11 @@ public class nuiH_shop_item_manager : MonoBehaviour {
 
 	private void Update () {
 		if (main_root) {
-			// move_stick is the card's offset from centre, in units of 40. Past a magnitude of 1
+			// card_offset is the card's offset from centre, in units of 40. Past a magnitude of 1
 			// (over 40 units) the card stops taking input, so only the centred card is clickable.
-			Vector3 move_stick = (main_root.localPosition+transform.localPosition) / 40;
-			color.localPosition = new Vector3(color_Xoffset + (move_stick.x+move_stick.y*model_x_scale)*200 , 0 , 200);
-			if (move_stick.magnitude > 1) {
+			Vector3 card_offset = (main_root.localPosition+transform.localPosition) / 40;
+			color.localPosition = new Vector3(color_Xoffset + (card_offset.x+card_offset.y*model_x_scale)*200 , 0 , 200);
+			if (card_offset.magnitude > 1) {
 				CG.interactable = false;
 				CG.blocksRaycasts = false;
 			} else {
@@ -400,7 +400,7 @@ public class nuiH_shop_item_manager : MonoBehaviour {
 			if (character) {
 				// The model's yaw follows the joystick's x position and tilts slightly with the
 				// card's offset.
-				character.localEulerAngles = new Vector3(0 , -joystick.localPosition.x*model_x_scale + (move_stick.x+move_stick.y)*5 , 0);
+				character.localEulerAngles = new Vector3(0 , -joystick.localPosition.x*model_x_scale + (card_offset.x+card_offset.y)*5 , 0);
 			}
 		}
 	}

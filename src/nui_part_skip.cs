@@ -15,9 +15,9 @@ public class nui_part_skip : MonoBehaviour
     {
         if (PARTS.Count > 0 && PARTS[0].phase > if_phase_more_than && PARTS[0].phase < set_phase)
         {
-            foreach (nui_part PARTT in PARTS)
+            foreach (nui_part part in PARTS)
             {
-                PARTT.phase = set_phase;
+                part.phase = set_phase;
             }
         }
     }

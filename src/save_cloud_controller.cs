@@ -123,10 +123,10 @@ public class save_cloud_controller : MonoBehaviour
 			// ignored.
 			foreach (G._characters bike in G.GAME.ALL_CHARS)
 			{
-				CharacterState isFound = null;
-				if(snapshot.CharactersMap.TryGetValue(bike.name, out isFound))
+				CharacterState state = null;
+				if(snapshot.CharactersMap.TryGetValue(bike.name, out state))
 				{
-					if (isFound.IsOpened)
+					if (state.IsOpened)
 					{
 						PlayerPrefs.SetInt(bike.name, 1);
 						
@@ -136,7 +136,7 @@ public class save_cloud_controller : MonoBehaviour
 						PlayerPrefs.DeleteKey(bike.name);
 					}
 					
-					if (isFound.IsWinned)
+					if (state.IsWinned)
 					{
 						PlayerPrefs.SetInt(bike.name + "_winned", 1);
 					}

@@ -126,15 +126,15 @@ public class save_load : MonoBehaviour {
 		PlayerPrefs.SetInt("chest_key",G.PL.chest_key);
 		PlayerPrefs.SetInt("chest_score",G.PL.chest_score);
 
-		foreach(G._characters A in G.GAME.ALL_CHARS)
+		foreach(G._characters character in G.GAME.ALL_CHARS)
 		{
-			if(A.opened)
+			if(character.opened)
 			{
-				PlayerPrefs.SetInt(A.name, 1);
+				PlayerPrefs.SetInt(character.name, 1);
 			}
-			if(A.winned)
+			if(character.winned)
 			{
-				PlayerPrefs.SetInt(A.name +"_winned", 1);
+				PlayerPrefs.SetInt(character.name +"_winned", 1);
 			}
 		}
 
@@ -169,14 +169,14 @@ public class save_load : MonoBehaviour {
 		}
 		launch_counted = true;
 
-		int A = G.PL.intsAD_session-1;
-		if (A >= G.PL.intsAD_sessions.Count) {
-			A = G.PL.intsAD_sessions.Count-1;
+		int session_index = G.PL.intsAD_session-1;
+		if (session_index >= G.PL.intsAD_sessions.Count) {
+			session_index = G.PL.intsAD_sessions.Count-1;
 		}
 
 		// Loading resets the game counter to the session maximum, so the value stored by
 		// save_progress is overwritten on every launch.
-		G.PL.intsAD_culldown = G.PL.intsAD_sessions[A].max_culldown;
+		G.PL.intsAD_culldown = G.PL.intsAD_sessions[session_index].max_culldown;
 
 		if(PlayerPrefs.HasKey("cur_player")) 
 		{
@@ -207,25 +207,25 @@ public class save_load : MonoBehaviour {
 		// chest_cur must be a valid index into SCORE_CHESTS.
 		G.PL.chest_score_need = G.cod(G.GAME.SCORE_CHESTS[G.PL.chest_cur].score_need);
 
-		foreach(G._characters B in G.GAME.ALL_CHARS)
+		foreach(G._characters character in G.GAME.ALL_CHARS)
 		{
 			// The first regular rider and the first boss rider are always open. Other riders only
 			// become opened here, never unset, in save_progress.
-			if(B != G.GAME.CHARS[0].CHARS[0] && B != G.GAME.CHARS_BOSS[0].CHARS[0])
+			if(character != G.GAME.CHARS[0].CHARS[0] && character != G.GAME.CHARS_BOSS[0].CHARS[0])
 			{
-				if(PlayerPrefs.HasKey(B.name)) 
+				if(PlayerPrefs.HasKey(character.name)) 
 				{
-					B.opened = true;
+					character.opened = true;
 				}
-				else B.opened = false;
+				else character.opened = false;
 			}
-			else B.opened = true;
+			else character.opened = true;
 
-			if(PlayerPrefs.HasKey(B.name +"_winned")) 
+			if(PlayerPrefs.HasKey(character.name +"_winned")) 
 			{
-				B.winned = true;
+				character.winned = true;
 			}
-			else B.winned = false;
+			else character.winned = false;
 		}
 
 	}

@@ -19,8 +19,8 @@ public class set_fps : MonoBehaviour {
 			// Shake fades at 2 per second. Intensity is capped at 1, so a megabomb shake of 1
 			// lasts about 0.5 s.
 			shake = Mathf.Clamp(shake - Time.deltaTime*2F,0,10);
-			float A = 1.25F;
-			Vector3 NEWPOS = start_pos + new Vector3(Random.Range(-A,A),Random.Range(-A,A),Random.Range(-A,A))*Mathf.Clamp01(shake);
+			float amplitude = 1.25F;
+			Vector3 NEWPOS = start_pos + new Vector3(Random.Range(-amplitude,amplitude),Random.Range(-amplitude,amplitude),Random.Range(-amplitude,amplitude))*Mathf.Clamp01(shake);
 			transform.localPosition = Vector3.Lerp(transform.localPosition,NEWPOS,Time.deltaTime*10F);
 		}
 	}
