@@ -516,19 +516,15 @@ public class G : MonoBehaviour
 	{
 		if(audio.enable_sound)
 		{
-			bool can_play = true;
-			if(can_play)
+			foreach(AudioSource AS in audio.Asource)
 			{
-				foreach(AudioSource AS in audio.Asource)
+				if(!AS.isPlaying)
 				{
-					if(!AS.isPlaying)
-					{
-						AS.clip = AC;
-						AS.Play();
-						AS.volume = 1;
-						AS.pitch = 1;
-						return;
-					}
+					AS.clip = AC;
+					AS.Play();
+					AS.volume = 1;
+					AS.pitch = 1;
+					return;
 				}
 			}
 		}
