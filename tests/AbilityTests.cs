@@ -1,4 +1,4 @@
-// Abilities (issue 11): charged by scoring, started by the ability button or the activator pickup, each kind's effect,
+// Abilities: charged by scoring, started by the ability button or the activator pickup, each kind's effect,
 // ended after the level's duration.
 using System.Linq;
 using DevToDev;

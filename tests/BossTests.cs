@@ -1,4 +1,4 @@
-// The solo boss (issue 9): it appears with the "boss_test" queue, drops bomb queues, takes hearts, dies for its score,
+// The solo boss: it appears with the "boss_test" queue, drops bomb queues, takes hearts, dies for its score,
 // and the next one comes; its bombs crash the rider.
 using System.Collections.Generic;
 using System.Linq;

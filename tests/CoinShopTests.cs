@@ -1,4 +1,4 @@
-// Job 8 (issue 13): the coin shop, store purchases and rewarded ads, played through the host.
+// The coin shop, store purchases and rewarded ads, played through the host.
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// The duel (issue 10): riders picked on PVP_select_player, GAME_PVP with two riders, the goal rule, PVP_WINNER, boss unlocks.
+// The duel: riders picked on PVP_select_player, GAME_PVP with two riders, the goal rule, PVP_WINNER, boss unlocks.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Issue 14: pause, back to menu, the exit confirm, the sound and music switches, the language switch.
+// Pause, back to menu, the exit confirm, the sound and music switches, the language switch.
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue 16: shots taken in play, the photo offer, the gallery, select and share.
+// Shots taken in play, the photo offer, the gallery, select and share.
 using System.IO;
 using System.Linq;
 using UnityEngine;

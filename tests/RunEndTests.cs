@@ -1,4 +1,4 @@
-// Issue 8: the end of a solo run, screen by screen, as nui.next_game_solo_dead walks it.
+// The end of a solo run, screen by screen, as nui.next_game_solo_dead walks it.
 using UnityEngine;
 using Xunit;
 

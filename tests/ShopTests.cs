@@ -1,4 +1,4 @@
-// The character shop (issue 12): shop lines and cards on the solo menu and the duel screen; buying, selecting, locks, slots.
+// The character shop: shop lines and cards on the solo menu and the duel screen; buying, selecting, locks, slots.
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue 17: the small parts where a rule can break: the promo link choice and the icons placed in text (i2t).
+// The small parts where a rule can break: the promo link choice and the icons placed in text (i2t).
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

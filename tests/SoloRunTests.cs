@@ -1,4 +1,4 @@
-// Issue 7: a solo run, from the solo menu to the crash.
+// A solo run, from the solo menu to the crash.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Issue 6: the start, through the host's scenes and loop.
+// The start, through the host's scenes and loop.
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
